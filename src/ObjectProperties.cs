@@ -1,0 +1,93 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class ObjectProperties : MonoBehaviour {
+
+	public string objectName;
+	public int translationIndex;
+	public string translation;
+	public string anagram;
+	public Vector3 objectPosition;
+	public Animator animator;
+	public AudioClip soundIdle, soundClick;
+	public ParticleSystem particleIdle, particleClick;
+	public Sprite objectSprite;
+	public bool isSilhouette;
+	public float idleSoundPlayTimeDelay;
+
+	void Awake () {
+		translation = LanguageManager.Instance.words [translationIndex];
+		if (GlobalVariables.gameMode == 4) {
+			anagram = MakeAnagram (translation);
+			// Reshuffles until the anagram differs from the word. A word whose letters are all the
+			// same, such as a single letter, makes this loop forever.
+			while (anagram.Equals (translation)) {
+				anagram = MakeAnagram (translation);
+			}
+		}
+
+		objectPosition = transform.position;
+
+		if (soundIdle != null) {
+			PlayIdleSound ();
+		}
+		name = objectName;
+	}
+
+	public void PlayIdleSound () {
+		StartCoroutine ("PlayIdleSoundCoroutine");
+	}
+
+	public void StopIdleSoundCoroutine () {
+		StopCoroutine ("PlayIdleSoundCoroutine");
+	}
+
+	public IEnumerator PlayIdleSoundCoroutine () {
+		// The coroutine restarts itself after each play, so the idle sound repeats every
+		// idleSoundPlayTimeDelay seconds until it is stopped by name.
+		yield return new WaitForSeconds (idleSoundPlayTimeDelay);
+		if (SoundManager.soundOn == 1) {
+			transform.Find ("AnimationHolder/AudioHolder").GetComponent<AudioSource> ().Play ();
+		}
+		StartCoroutine ("PlayIdleSoundCoroutine");
+	}
+
+	/// <summary>
+	/// Shuffles letters within each space-separated word and keeps word order. Each word's first
+	/// letter is upper-cased before shuffling, so the capital can land anywhere.
+	/// </summary>
+	public string MakeAnagram (string s) {
+		string[] strings = s.Split(new char[] { ' ' });
+		string anagram = string.Empty;
+		List<string> letters = new List<string>();
+		List<string> randomLetters = new List<string>();
+		for (int j = 0; j < strings.Length; j++)
+		{
+			for (int i = 0; i < strings[j].Length; i++)
+			{
+				if (i == 0)
+				{
+					letters.Add(strings[j][i].ToString().ToUpper());
+				}
+				else
+				{
+					letters.Add(strings[j][i].ToString());
+				}
+			}
+
+			while (letters.Count > 0)
+			{
+				int randomIndex = Random.Range(0, letters.Count);
+				anagram += letters[randomIndex];
+				letters.RemoveAt(randomIndex);
+			}
+			if (j < strings.Length - 1)
+			{
+				anagram += " ";
+			}
+		}
+		return anagram;
+	}
+
+}
