@@ -1,0 +1,51 @@
+// Stand-in for the engine (UnityEngine): the Java bridge. Only the activity of
+// "com.unity3d.player.UnityPlayer" is there; its calls reach the native-layer stand-in
+// (stubs/Android), whose answers come back by object and method name, as UnitySendMessage does,
+// on a later frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject : IDisposable
+	{
+		static readonly List<string[]> messages = new List<string[]>();
+		internal static void Reset() { messages.Clear(); Android.NativeActivity.Reset(); }
+
+		public void Call(string method, params object[] args)
+		{
+			Android.NativeActivity.Call(method, args.Select(a => a?.ToString()).ToArray());
+		}
+		public void Dispose() { }
+
+		// what the native side does to answer: a message to a GameObject, delivered next frame
+		internal static void UnitySendMessage(string objectName, string method, string message)
+		{
+			messages.Add(new[] { objectName, method, message });
+		}
+		internal static void Deliver()
+		{
+			string[][] due = messages.ToArray();
+			messages.Clear();
+			foreach (string[] m in due)
+			{
+				GameObject target = GameObject.Find(m[0]);
+				if (target == null) Debug.Log("SendMessage: object " + m[0] + " not found!");
+				else target.SendMessage(m[1], m[2]);
+			}
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		readonly string className;
+		public AndroidJavaClass(string className) { this.className = className; }
+		public T GetStatic<T>(string field)
+		{
+			if (className == "com.unity3d.player.UnityPlayer" && field == "currentActivity" && typeof(T) == typeof(AndroidJavaObject))
+				return (T)(object)new AndroidJavaObject();
+			throw new Exception("java.lang.NoSuchFieldError: " + className + "." + field);
+		}
+	}
+}

@@ -1,0 +1,54 @@
+// Stand-in for the engine (UnityEngine): WWW over the content folder (Engine.ContentFolder stands in
+// for the content server: http(s)://<host>/<path> reads <content>/<host>/<path>; anything else ends
+// with error set), asset bundles (a bundle is a folder of prefab lists) and the bundle cache.
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		readonly string file;
+		public string url { get; private set; }
+		public string error { get; private set; }
+		public bool isDone { get { return true; } }
+		public float progress { get { return 1f; } }
+		public override bool keepWaiting { get { return !isDone; } }
+
+		public WWW(string url)
+		{
+			this.url = url;
+			file = Local(url);
+			if (file == null || !(File.Exists(file) || Directory.Exists(file))) error = "Cannot resolve destination host";
+		}
+		static string Local(string url)
+		{
+			Uri uri;
+			if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || (uri.Scheme != "http" && uri.Scheme != "https")) return null;
+			string path = Uri.UnescapeDataString(uri.AbsolutePath).Trim('/');
+			return Path.Combine(Engine.ContentFolder, uri.Host, path == "" ? "index.html" : path);
+		}
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+		public byte[] bytes { get { return error == null && File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]; } }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+		public Texture2D texture { get { return new Texture2D(1, 1) { name = Path.GetFileNameWithoutExtension(file ?? "") }; } }
+		public AssetBundle assetBundle { get { return error == null && Directory.Exists(file) ? new AssetBundle { folder = file } : null; } }
+		public void Dispose() { }
+	}
+
+	public class AssetBundle : Object
+	{
+		internal string folder;
+		public Object LoadAsset(string name) { return Resources.Asset(Path.Combine(folder, name), typeof(GameObject)); }
+		public string[] GetAllScenePaths() { return Directory.GetFiles(folder, "*.scene").ToArray(); }
+		public void Unload(bool unloadAllLoadedObjects) { }
+	}
+
+	public static class Caching
+	{
+		public static bool ready { get { return true; } }
+		public static bool CleanCache() { return true; }
+	}
+}
