@@ -36,5 +36,5 @@ static class TestGame
 
 	public static T Get<T>(string path) { return Engine.Require(path).GetComponent<T>(); }
 
-	public static void NoExceptions() { Assert.Empty(Engine.log.Where(l => l.StartsWith("Exception") || l.StartsWith("Error"))); }
+	public static void NoExceptions() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
 }
