@@ -3,8 +3,8 @@ using UnityEngine.SceneManagement;
 using System.Collections;
 
 /// <summary>
-/// The main menu's script: starts the chosen level through the loading scene and shows the coins
-/// the player receives on the menu.
+/// The main menu's script: the world and level buttons start the chosen level through the loading
+/// scene, and it shows the coins the player receives on the menu.
 /// </summary>
 public class LevelSelectManager : MonoBehaviour
 {
@@ -18,6 +18,50 @@ public class LevelSelectManager : MonoBehaviour
 		levelSelectManager = this;
 	}
 
+	/// <summary>
+	/// A world button. A world opens once the player has the stars it requires.
+	/// </summary>
+	public void SelectWorld (int world)
+	{
+		if (!canSelectLevel) {
+			return;
+		}
+		if (GlobalVariables.totalPlayerStars < GlobalVariables.worldRequirements [world]) {
+			SoundManager.Instance.Play_LockedWorldClick ();
+			return;
+		}
+		SoundManager.Instance.Play_ButtonClick ();
+		GlobalVariables.selectedWorld = world;
+		LevelSelectControler.Instance.worldsScrollRectHolder.SetActive (false);
+		LevelSelectControler.Instance.levelsScrollRectsHolder.SetActive (true);
+	}
+
+	/// <summary>
+	/// A level button of the selected world. A locked level (-1 stars) does not start. The level is
+	/// set up as GameplayManager.ContinueToNextLevel does, and the asset bundle check goes on to
+	/// LoadLevelAfterDelay.
+	/// </summary>
+	public void SelectLevel (int level)
+	{
+		if (!canSelectLevel) {
+			return;
+		}
+		if (GlobalVariables.levelStars [GlobalVariables.selectedWorld] [level] == -1) {
+			SoundManager.Instance.Play_LockedWorldClick ();
+			return;
+		}
+		canSelectLevel = false;
+		SoundManager.Instance.Play_LevelSelected ();
+		GlobalVariables.selectedLevel = level;
+		GlobalVariables.gameMode = GlobalVariables.levelTypes [GlobalVariables.selectedWorld] [level];
+		GlobalVariables.locationIndex = GlobalVariables.levelLocations [GlobalVariables.selectedWorld] [level];
+		if (GlobalVariables.locationIndex == 0) {
+			GlobalVariables.locationIndex = int.Parse (GlobalVariables.storyLocations [GlobalVariables.storyLocations.Count - 1]);
+		}
+		LevelSelectControler.Instance.clickBlocker.SetActive (true);
+		AssetBundleManager.Instance.AssetBundleDownloadSceneCheck ();
+	}
+
 	public IEnumerator LoadLevelAfterDelay (float delay)
 	{
 		yield return new WaitForSeconds (delay);
@@ -26,10 +70,12 @@ public class LevelSelectManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows coinsForWatchedVideo with a plus sign for 1.6 seconds, as the level does.
+	/// Shows the coin count and coinsForWatchedVideo with a plus sign for 1.6 seconds, as the level
+	/// does.
 	/// </summary>
 	public IEnumerator ShowPlusCoinsAnimation ()
 	{
+		LevelSelectControler.Instance.coinsNumber.text = GlobalVariables.coins.ToString ();
 		LevelSelectControler.Instance.plusCoinsHolder.SetActive (true);
 		LevelSelectControler.Instance.plusCoinsNumberText.text = "+" + GlobalVariables.coinsForWatchedVideo.ToString ();
 		LevelSelectControler.Instance.plusCoinsHolder.transform.GetChild (0).GetComponent<Animator> ().Play ("+Coins", 0, 0f);

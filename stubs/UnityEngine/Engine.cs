@@ -112,13 +112,16 @@ namespace UnityEngine
 		}
 
 		// Calls a message by name at any access level; an exception is logged and the caller goes on.
-		internal static object Message(object target, string name, object value, bool quiet = false)
+		// A message that returns an IEnumerator runs as a coroutine, unless the caller wants it.
+		internal static object Message(object target, string name, object value, bool routine = false)
 		{
 			MethodInfo m = FindMethod(target.GetType(), name, value != null);
 			if (m == null) return null;
 			try
 			{
-				return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value });
+				object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value });
+				if (!routine && result is IEnumerator e && target is MonoBehaviour b) StartCoroutine(b, e, name);
+				return result;
 			}
 			catch (TargetInvocationException e)
 			{

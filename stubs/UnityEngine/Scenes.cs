@@ -7,6 +7,7 @@
 //     Comp.field = VALUE             the same on the named component
 //     active = false | tag = T | layer = N     the object's own values
 //     onClick = PATH : Comp.Method [ARG]       a persistent call of the Button's onClick, one a line
+//                                              (Comp may be GameObject; ARG may be an object PATH)
 // VALUE: a number, true/false, text (quotes optional), an enum name, (x, y[, z]) for a vector, PATH
 // (the object, or the field type's component on it), @FILE (a prefab list, path below src/), a list
 // [a, b], or blank (a blank Sprite, Texture2D or AudioClip). A prefab list's first object is its root.
@@ -177,8 +178,11 @@ namespace UnityEngine.SceneManagement
 					string[] call = text.Split(new[] { ':' }, 2);
 					string[] method = call[1].Trim().Split(new[] { ' ' }, 2);
 					string[] cm = method[0].Split('.');
-					Object target = Resolve(call[0].Trim(), FindType(cm[0]), entries);
-					go.GetComponent<UI.Button>().onClick.AddPersistent(target, cm[1], method.Length > 1 ? method[1] : null);
+					Object target = Resolve(call[0].Trim(), cm[0] == "GameObject" ? typeof(GameObject) : FindType(cm[0]), entries);
+					string argument = method.Length > 1 ? method[1] : null;
+					Type parameter = Engine.FindMethod(target.GetType(), cm[1], argument != null)?.GetParameters().FirstOrDefault()?.ParameterType;
+					bool objectArgument = parameter != null && typeof(Object).IsAssignableFrom(parameter);
+					go.GetComponent<UI.Button>().onClick.AddPersistent(target, cm[1], objectArgument ? null : argument, objectArgument ? Resolve(argument, parameter, entries) : null);
 					return;
 			}
 			string[] dotted = key.Split('.');

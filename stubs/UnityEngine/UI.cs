@@ -20,11 +20,12 @@ namespace UnityEngine.Events
 			public Object target;
 			public string method;
 			public string argument;
+			public Object objectArgument;
 		}
 		internal List<PersistentCall> persistent = new List<PersistentCall>();
-		internal void AddPersistent(Object target, string method, string argument)
+		internal void AddPersistent(Object target, string method, string argument, Object objectArgument)
 		{
-			persistent.Add(new PersistentCall { target = target, method = method, argument = argument });
+			persistent.Add(new PersistentCall { target = target, method = method, argument = argument, objectArgument = objectArgument });
 		}
 	}
 
@@ -41,7 +42,8 @@ namespace UnityEngine.Events
 				if (call.target)
 				{
 					var m = Engine.FindMethod(call.target.GetType(), call.method, call.argument != null);
-					Engine.Message(call.target, call.method, call.argument == null ? null : Engine.ParseArgument(call.argument, m?.GetParameters().FirstOrDefault()?.ParameterType));
+					object argument = call.objectArgument ?? (call.argument == null ? null : Engine.ParseArgument(call.argument, m?.GetParameters().FirstOrDefault()?.ParameterType));
+					Engine.Message(call.target, call.method, argument);
 				}
 			foreach (UnityAction action in (listeners ?? new List<UnityAction>()).ToArray())
 			{
