@@ -55,11 +55,9 @@ static class Program
 				Engine.Frame();
 				break;
 			case "tap":
-				Collider2D collider = Engine.Require(rest).GetComponentInChildren<Collider2D>() ?? throw new ArgumentException(rest + " has no collider");
-				Vector3 screen = Camera.main.WorldToScreenPoint(collider.bounds.center);
-				Tap(screen.x, screen.y);
+				Engine.Tap(Engine.Require(rest));
 				break;
-			case "tapat": Tap(F(a[1]), F(a[2])); break;
+			case "tapat": Engine.Tap(F(a[1]), F(a[2])); break;
 			case "drag": Move(new[] { new Vector2(F(a[1]), F(a[2])) }, new[] { new Vector2(F(a[3]), F(a[4])) }, F(a[5])); break;
 			case "pinch":
 				float x = F(a[1]), y = F(a[2]), d1 = F(a[3]) / 2, d2 = F(a[4]) / 2;
@@ -82,18 +80,6 @@ static class Program
 			case "prefs": foreach (string p in PlayerPrefs.Dump()) Console.WriteLine(p); break;
 			default: throw new ArgumentException("unknown command " + a[0]);
 		}
-	}
-
-	static void Tap(float x, float y)
-	{
-		var p = new Vector2(x, y);
-		Input.InjectMouse(p, true);
-		Input.InjectTouches(new Touch { position = p, phase = TouchPhase.Began });
-		Engine.Frame();
-		Input.InjectMouse(p, false);
-		Input.InjectTouches(new Touch { position = p, phase = TouchPhase.Ended });
-		Engine.Frame();
-		Engine.Frame();
 	}
 
 	// Fingers pressed at from, moved to to over the seconds given, then lifted.

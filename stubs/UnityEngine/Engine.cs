@@ -393,6 +393,25 @@ namespace UnityEngine
 				}
 			return null;
 		}
+		// A finger down and up at a screen pixel (the mouse follows the first finger).
+		public static void Tap(float x, float y)
+		{
+			var p = new Vector2(x, y);
+			Input.InjectMouse(p, true);
+			Input.InjectTouches(new Touch { position = p, phase = TouchPhase.Began });
+			Frame();
+			Input.InjectMouse(p, false);
+			Input.InjectTouches(new Touch { position = p, phase = TouchPhase.Ended });
+			Frame();
+			Frame();
+		}
+		// A tap on the centre of the object's collider (or its first child's), as the camera shows it.
+		public static void Tap(GameObject target)
+		{
+			Collider2D collider = target.GetComponentInChildren<Collider2D>(true) ?? throw new ArgumentException(target.name + " has no collider");
+			Vector3 screen = Camera.main.WorldToScreenPoint(collider.bounds.center);
+			Tap(screen.x, screen.y);
+		}
 		public static void Pause(bool paused) { BroadcastAll("OnApplicationPause", paused); }
 		public static IEnumerable<GameObject> Roots { get { return objects.Where(g => g.transform.parent == null).ToArray(); } }
 	}
