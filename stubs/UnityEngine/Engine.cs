@@ -344,7 +344,6 @@ namespace UnityEngine
 				if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; coroutines.Remove(c); continue; }
 				bool ready = c.wait is WaitForSeconds ? Time.time >= c.until - 1e-4f
 					: c.wait is Coroutine inner ? inner.done
-					: c.wait is CustomYieldInstruction custom ? !custom.keepWaiting
 					: c.wait is WaitForEndOfFrame || c.frame < frame;
 				if (ready) Step(c);
 			}

@@ -30,9 +30,8 @@ namespace UnityEngine
 	}
 	public class Material : Object
 	{
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		public void SetTextureOffset(string name, Vector2 offset) { offsets[name] = offset; }
-		public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
+		// no drawing: the offset is not used
+		public void SetTextureOffset(string name, Vector2 offset) { }
 	}
 	public class RuntimeAnimatorController : Object { }
 	public class TextAsset : Object
@@ -97,13 +96,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop, mute, playOnAwake;
+		public bool loop, mute;
 		public bool isPlaying { get; private set; }
 		public float time;
 		public void Play() { isPlaying = clip != null; time = 0; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public struct AnimatorStateInfo
@@ -113,7 +110,6 @@ namespace UnityEngine
 	}
 	public class Animator : Behaviour
 	{
-		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
 		readonly Dictionary<int, string> states = new Dictionary<int, string>();
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -128,12 +124,6 @@ namespace UnityEngine
 		}
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
 		// what the host's "print" shows
 		public override string ToString()
 		{

@@ -30,7 +30,7 @@ namespace UnityEngine
 		{
 			return new Vector3((p.x / Screen.width - rect.x) / rect.width, (p.y / Screen.height - rect.y) / rect.height, p.z);
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 p)
+		Vector3 ViewportToScreenPoint(Vector3 p)
 		{
 			return new Vector3((p.x * rect.width + rect.x) * Screen.width, (p.y * rect.height + rect.y) * Screen.height, p.z);
 		}
@@ -106,7 +106,7 @@ namespace UnityEngine
 			if (Input.GetMouseButtonDown(0) && Camera.main != null)
 			{
 				RaycastHit2D[] hits = RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
-				if (hits.Length > 0) hits[0].collider.SendMessage("OnMouseDown");
+				if (hits.Length > 0) hits[0].collider.gameObject.SendMessage("OnMouseDown");
 			}
 		}
 		static bool Overlap(Bounds a, Bounds b)

@@ -36,8 +36,6 @@ namespace UnityEngine
 			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 		}
 		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
 		public void Translate(Vector3 by) { position += by; }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
@@ -65,15 +63,8 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string path) { return Find(path); }
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true;
-			return false;
-		}
 
-		List<Transform> Siblings { get { return parentValue != null ? parentValue.children : Engine.objects.Where(g => g.transform.parentValue == null).Select(g => g.transform).ToList(); } }
-		public int GetSiblingIndex() { return Siblings.IndexOf(this); }
-		public void SetSiblingIndex(int index)
+		void SetSiblingIndex(int index)
 		{
 			if (parentValue == null) return;
 			parentValue.children.Remove(this);
@@ -85,7 +76,7 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition, sizeDelta, offsetMin, offsetMax, anchorMin, anchorMax, pivot;
+		public Vector2 anchoredPosition, sizeDelta, offsetMin, offsetMax;
 		public Vector3 anchoredPosition3D { get { return anchoredPosition; } set { anchoredPosition = value; } }
 		public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
 	}

@@ -34,7 +34,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { (listeners = listeners ?? new List<UnityAction>()).Add(call); }
-		public void RemoveListener(UnityAction call) { listeners?.Remove(call); }
 		public void RemoveAllListeners() { listeners?.Clear(); }
 		public void Invoke()
 		{
@@ -56,16 +55,13 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public class BaseEventData { }
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position;
-		public GameObject pointerPress;
 	}
 	public interface IEventSystemHandler { }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
 	public class UIBehaviour : MonoBehaviour { }
 
@@ -84,22 +80,20 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 	}
-	public class MaskableGraphic : Graphic { }
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 		public int fontSize = 14;
 	}
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 		float fill = 1f;
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 	}
-	public class RawImage : MaskableGraphic
+	public class RawImage : Graphic
 	{
 		public Texture texture;
 		public Rect uvRect = new Rect(0, 0, 1, 1);
@@ -107,7 +101,7 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public bool IsInteractable() { return interactable && enabled; }
+		internal bool IsInteractable() { return interactable && enabled; }
 	}
 	public class Button : Selectable
 	{
@@ -126,15 +120,14 @@ namespace UnityEngine.UI
 		public static void Press(GameObject target)
 		{
 			if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(target);
-			var data = new PointerEventData { position = Input.mousePosition, pointerPress = target };
+			var data = new PointerEventData { position = Input.mousePosition };
 			foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(target)) Guard(() => h.OnPointerDown(data));
 		}
 		public static void Release(GameObject target)
 		{
-			var data = new PointerEventData { position = Input.mousePosition, pointerPress = target };
+			var data = new PointerEventData { position = Input.mousePosition };
 			foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(target)) Guard(() => h.OnPointerUp(data));
 			if (!target.activeInHierarchy) return;
-			foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(target)) Guard(() => h.OnPointerClick(data));
 			Button button = target.GetComponent<Button>();
 			if (button != null && button.IsInteractable()) button.onClick.Invoke();
 		}
