@@ -9,6 +9,9 @@ using Xunit;
 // Starts the game as the host does, each test with its own data folder.
 static class TestGame
 {
+	// what the game printed since the last boot
+	public static readonly System.Collections.Generic.List<string> Output = new System.Collections.Generic.List<string>();
+
 	public static string NewData()
 	{
 		return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -17,7 +20,8 @@ static class TestGame
 	public static void Boot(string data = null, SystemLanguage language = SystemLanguage.English)
 	{
 		Application.systemLanguage = language;
-		Engine.output = line => { };
+		Output.Clear();
+		Engine.output = Output.Add;
 		Engine.Boot(data ?? NewData());
 	}
 
