@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		// where src/Scenes, src/Prefabs and src/Resources were copied beside the program
 		public static string GameFolder = Path.Combine(AppContext.BaseDirectory, "Game");
-		// the content server's stand-in: stubs/content/<host>/<path>
+		// the content server's stand-in: <folder>/<host>/<path> (the host's --content)
 		public static string ContentFolder = Path.Combine(AppContext.BaseDirectory, "content");
 
 		// Starts the game afresh with its saved data in dataFolder and builds scene 0.
