@@ -104,20 +104,34 @@ static class Program
 		Engine.Frame();
 	}
 
+	// a script's public numbers, flags and texts
+	static string Fields(Component c)
+	{
+		return string.Join(" ", c.GetType().GetFields().Where(f => !f.IsStatic && (f.FieldType.IsPrimitive || f.FieldType == typeof(string)))
+			.Select(f => f.Name + "=" + Convert.ToString(f.GetValue(c), CultureInfo.InvariantCulture)));
+	}
+
 	static void Print(GameObject go)
 	{
 		Console.WriteLine(go.name + (go.activeInHierarchy ? " active" : go.activeSelf ? " inactive (parent)" : " inactive"));
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			string value = c is Text t ? "text=\"" + t.text + "\""
-				: c is Image i ? "fillAmount=" + i.fillAmount.ToString(CultureInfo.InvariantCulture) + " sprite=" + (i.sprite ? i.sprite.name : "none")
+				: c is Image i ? "fillAmount=" + i.fillAmount.ToString("0.###", CultureInfo.InvariantCulture) + " sprite=" + (i.sprite ? i.sprite.name : "none")
 				: c is Button b ? "interactable=" + b.interactable
 				: c is Animator an ? an.ToString()
 				: c is AudioSource s ? "playing=" + s.isPlaying + " clip=" + (s.clip ? s.clip.name : "none")
 				: c is ParticleSystem ps ? "playing=" + ps.isPlaying
 				: c is Transform tr ? "position=" + tr.position
-				: c is Behaviour be ? "enabled=" + be.enabled : "";
+				: c.GetType().Assembly == typeof(Program).Assembly || c.GetType().Assembly == typeof(Engine).Assembly ? (c is Behaviour be ? "enabled=" + be.enabled : "")
+				: Fields(c);
 			Console.WriteLine("  " + c.GetType().Name + " " + value);
+		}
+		// the children, with the texts they hold
+		foreach (Transform child in go.transform)
+		{
+			string texts = string.Join(" | ", child.GetComponentsInChildren<Text>(true).Select(t => t.text).Where(t => t != ""));
+			Console.WriteLine("  - " + child.name + (child.gameObject.activeSelf ? "" : " (inactive)") + (texts == "" ? "" : ": " + texts));
 		}
 	}
 }
