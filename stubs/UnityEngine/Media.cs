@@ -96,7 +96,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop, mute;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 		public float time;
 		public void Play() { isPlaying = clip != null; time = 0; }

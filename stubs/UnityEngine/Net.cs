@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly string file;
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
@@ -18,7 +17,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			file = Local(url);
 			if (file == null || !(File.Exists(file) || Directory.Exists(file))) error = "Cannot resolve destination host";
 		}

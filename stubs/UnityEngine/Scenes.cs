@@ -27,8 +27,6 @@ namespace UnityEngine
 		internal int scene;
 		internal bool loaded;
 		public bool allowSceneActivation = true;
-		public bool isDone { get { return loaded; } }
-		public float progress { get { return loaded ? 1f : 0.9f; } }
 		public override bool keepWaiting { get { return !loaded; } }
 	}
 }
