@@ -12,18 +12,12 @@ namespace UnityEngine.Android
 		// the objects the scripts name themselves after in Awake
 		const string CMS = "ZenvirixCMS", InApps = "ZenvirixAndroidInApps";
 
-		// every call the scripts made, for the host and the tests to read
-		public static readonly List<string> calls = new List<string>();
-
 		// notifications the system holds; like the phone's alarms they outlive the app's process
 		public class Notification { public string id, message; public int seconds; }
 		public static readonly List<Notification> notifications = new List<Notification>();
 
-		internal static void Reset() { calls.Clear(); }
-
 		public static void Call(string method, string[] args)
 		{
-			calls.Add(method + "(" + string.Join(", ", args) + ")");
 			string id = args.Length > 0 ? args[0] : "";
 			switch (method)
 			{

@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		static readonly List<string[]> messages = new List<string[]>();
-		internal static void Reset() { messages.Clear(); Android.NativeActivity.Reset(); }
+		internal static void Reset() { messages.Clear(); }
 
 		public void Call(string method, params object[] args)
 		{
