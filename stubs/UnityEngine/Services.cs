@@ -77,7 +77,7 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1920, height = 1080;
-		public static float dpi = 320;
+		public static float dpi = 400;
 	}
 
 	public enum SystemLanguage
