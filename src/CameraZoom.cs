@@ -444,11 +444,11 @@ public class CameraZoom : MonoBehaviour
     }
 
     /// <summary>
-    /// Smoothly zooms the camera back out and invokes the callback when done.
+    /// Smoothly zooms the camera back out and invokes the callback, if one is given, when done.
     /// </summary>
     public void StartZoomingOut(Action callback)
     {
-        StartCoroutine(ZoomOut(() => callback()));
+        StartCoroutine(ZoomOut(callback));
     }
 
     //Zooming camera back to beginning with smooth zoom

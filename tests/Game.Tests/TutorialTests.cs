@@ -1,0 +1,184 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The first-play tutorials of the game modes, played by taps, clicks and gestures.
+public class TutorialTests
+{
+	const string Tutorial = LevelTests.Canvas + "Tutorial/";
+
+	static TutorialManager Manager { get { return TutorialManager.Instance; } }
+	static Text TextTutorial { get { return Manager.textTutorial; } }
+
+	// Starts level `level` of world 0 from the menu and waits for its tutorial.
+	static void Open(string data, int level)
+	{
+		TestGame.Boot(data);
+		TestGame.ToMainMenu();
+		LevelTests.Click("Canvas/LevelSelect/Worlds/World0");
+		LevelTests.Click("Canvas/LevelSelect/Levels/World0/Level" + level);
+		TestGame.Until(() => TestGame.Scene == "Level" && Engine.FindAny(Tutorial + "TutorialHolder") != null && Engine.Require(Tutorial + "TutorialHolder").activeSelf);
+	}
+
+	// A fresh start with the levels of world 0 unlocked, no tutorial done yet.
+	static string Start(int level)
+	{
+		string data = TestGame.NewData();
+		TestGame.Boot(data);
+		PlayerPrefs.SetString("LevelStars_World0", "5,5,5,5,5,5,5,5,5,5,5,0");
+		PlayerPrefs.Save();
+		Open(data, level);
+		return data;
+	}
+
+	// Waits for the popup's text to begin, taps to show it whole and taps again to go on.
+	static void Read(string text)
+	{
+		TestGame.Until(() => TextTutorial.text != "" && Engine.Require(Tutorial + "TutorialHolder").activeSelf);
+		LevelTests.Click(Tutorial + "TutorialHolder");
+		Engine.Run(0.2f);
+		Assert.Equal(text, TextTutorial.text);
+		LevelTests.Click(Tutorial + "TutorialHolder");
+	}
+
+	// Fingers pressed at from, moved to to over the seconds given, then lifted.
+	static void Touches(Vector2[] from, Vector2[] to, float seconds)
+	{
+		int frames = Mathf.RoundToInt(seconds / Engine.FrameTime);
+		Vector2[] at = from.ToArray();
+		for (int f = 0; f <= frames + 1; f++)
+		{
+			TouchPhase phase = f == 0 ? TouchPhase.Began : f > frames ? TouchPhase.Ended : TouchPhase.Moved;
+			Touch[] touches = new Touch[from.Length];
+			for (int i = 0; i < from.Length; i++)
+			{
+				Vector2 next = phase == TouchPhase.Moved ? from[i] + (to[i] - from[i]) * ((float)f / frames) : at[i];
+				touches[i] = new Touch { fingerId = i, position = next, deltaPosition = next - at[i], phase = phase };
+				at[i] = next;
+			}
+			Input.InjectMouse(at[0], phase != TouchPhase.Ended);
+			Input.InjectTouches(touches);
+			Engine.Frame();
+		}
+		Engine.Frame();
+	}
+	static void Pinch(float from, float to) { Touches(new[] { new Vector2(960 - from / 2, 540), new Vector2(960 + from / 2, 540) }, new[] { new Vector2(960 - to / 2, 540), new Vector2(960 + to / 2, 540) }, 0.5f); }
+
+	static BoxCollider2D Sprite(ObjectProperties o) { return o.transform.Find("AnimationHolder/ObjectSprite").GetComponent<BoxCollider2D>(); }
+
+	static Vector2 OnCanvas(Vector3 world)
+	{
+		Vector3 viewport = Camera.main.WorldToViewportPoint(world);
+		return new Vector2(viewport.x * 1920 - 960, viewport.y * 1080 - 540);
+	}
+
+	// The classic tutorial's first steps: the first object in the mask hole, then the free hint's.
+	static void FindTheFirstAndTheHinted(GameplayManager gm)
+	{
+		Read("Find the objects from the list in the picture. Tap the highlighted one!");
+		ObjectProperties first = gm.currentHiddenObjects[0];
+		TestGame.Until(() => Sprite(first).enabled);
+		Assert.True(Engine.Require(Tutorial + "MaskHoleHolder").activeSelf);
+		Assert.Equal(OnCanvas(first.objectPosition), Engine.Require(Tutorial + "MaskHoleHolder").GetComponent<RectTransform>().anchoredPosition);
+		Assert.True(Engine.Require(Tutorial + "TutorialHands/TapHandAnimationHolder").activeSelf);
+		Assert.All(gm.currentHiddenObjects.Skip(1), o => Assert.False(Sprite(o).enabled));
+		LevelTests.Tap(first);
+		Assert.DoesNotContain(first, gm.currentHiddenObjects);
+
+		Read("Well done! Stuck? The hint button shows you an object.");
+		int coins = GlobalVariables.coins;
+		LevelTests.Click(LevelTests.Canvas + "GameplayPanel/HintButton/HintButton");
+		Assert.True(LevelControler.Instance.hintHolder.transform.GetChild(0).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("HintActive"));
+		Assert.Equal(coins, GlobalVariables.coins);
+		TestGame.Until(() => gm.currentHiddenObjects.Any(o => Sprite(o).enabled));
+		ObjectProperties hinted = gm.currentHiddenObjects.Single(o => Sprite(o).enabled);
+		LevelTests.Tap(hinted);
+		Assert.DoesNotContain(hinted, gm.currentHiddenObjects);
+	}
+
+	[Fact]
+	public void TheClassicTutorialTeachesFindingTheHintAndTheGesturesThenTheLevelGoesOn()
+	{
+		string data = TestGame.NewData();
+		Open(data, 0);
+		GameplayManager gm = GameplayManager.gameplayManager;
+		Camera camera = Camera.main;
+		Assert.False(gm.enabled);
+		Assert.False(camera.GetComponent<CameraZoom>().enabled);
+		Assert.NotNull(camera.GetComponent<CameraZoom_Tut>());
+
+		// the text types in letter by letter
+		string first = "Find the objects from the list in the picture. Tap the highlighted one!";
+		TestGame.Until(() => TextTutorial.text.Length > 3);
+		Assert.True(first.StartsWith(TextTutorial.text) && TextTutorial.text.Length < first.Length);
+		FindTheFirstAndTheHinted(gm);
+
+		// pinch in, pan and pinch out each move on once done
+		Read("Spread two fingers to zoom in.");
+		Assert.True(Engine.Require(Tutorial + "TutorialHands/ZoomHand/zoomHandAnimationHolder").activeSelf);
+		Pinch(200, 600);
+		Engine.Run(1f);
+		Assert.Equal(2.5f, camera.orthographicSize);
+		Read("Drag with one finger to move the picture.");
+		Vector3 before = camera.transform.position;
+		Touches(new[] { new Vector2(960, 540) }, new[] { new Vector2(1300, 540) }, 0.5f);
+		Assert.NotEqual(before, camera.transform.position);
+		Read("Pinch two fingers to zoom out.");
+		Pinch(600, 200);
+		Engine.Run(1f);
+		Assert.Equal(5f, camera.orthographicSize);
+		Read("Great! Now find the rest of the objects.");
+
+		// the level goes on with the tutorial's finds and score
+		Engine.Run(1.5f);
+		Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+		Assert.True(gm.enabled && GameplayManager.gameStarted && !gm.gamePaused);
+		Assert.Null(camera.GetComponent<CameraZoom_Tut>());
+		Assert.True(camera.GetComponent<CameraZoom>().enabled);
+		Assert.Equal(2 * GlobalVariables.basicPointsValue, gm.score);
+		Assert.Equal(2, gm.coinsCollected);
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompletedRegular"));
+		ObjectProperties next = gm.currentHiddenObjects[0];
+		LevelTests.Tap(next);
+		Assert.DoesNotContain(next, gm.currentHiddenObjects);
+		Assert.Equal(3, gm.coinsCollected);
+		TestGame.NoExceptions();
+
+		// the next classic level has no tutorial
+		TestGame.Boot(data);
+		TestGame.ToMainMenu();
+		LevelTests.Click("Canvas/LevelSelect/Worlds/World0");
+		LevelTests.Click("Canvas/LevelSelect/Levels/World0/Level0");
+		TestGame.Until(() => TestGame.Scene == "Level" && GameplayManager.gameStarted);
+		Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+	}
+
+	[Fact]
+	public void SkipEndsTheTutorialAtOnceZoomsBackOutAndGivesTheLevelBack()
+	{
+		Open(TestGame.NewData(), 0);
+		GameplayManager gm = GameplayManager.gameplayManager;
+		FindTheFirstAndTheHinted(gm);
+		Read("Spread two fingers to zoom in.");
+		Pinch(200, 600);
+		Engine.Run(1f);
+		Assert.Equal(2.5f, Camera.main.orthographicSize);
+
+		// skipped while the next text types, the camera left zoomed in
+		LevelTests.Click(Tutorial + "TutorialHolder/AnimationHolder/SkipButton");
+		Assert.False(Engine.Require(Tutorial + "TutorialHolder").activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompletedRegular"));
+		Assert.True(GlobalVariables.tutorialCompletedRegular);
+		Assert.True(gm.enabled && GameplayManager.gameStarted && !gm.gamePaused);
+		Assert.All(gm.currentHiddenObjects, o => Assert.True(Sprite(o).enabled));
+		Engine.Run(1.5f);
+		Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+		Assert.Equal(5.1f, Camera.main.orthographicSize);
+		Assert.True(Camera.main.GetComponent<CameraZoom>().enabled);
+		TestGame.NoExceptions();
+		ObjectProperties next = gm.currentHiddenObjects[0];
+		LevelTests.Tap(next);
+		Assert.Equal(3 * GlobalVariables.basicPointsValue, gm.score);
+	}
+}
