@@ -181,4 +181,30 @@ public class TutorialTests
 		LevelTests.Tap(next);
 		Assert.Equal(3 * GlobalVariables.basicPointsValue, gm.score);
 	}
+
+	[Fact]
+	public void TheOneTextTutorialsShowTheirTextAndEndAndTheLevelGoesOn()
+	{
+		var modes = new[]
+		{
+			(1, "TimeAttack", "Find as many objects as you can before time runs out!"),
+			(2, "Pictures", "Find the objects shown as pictures in the list."),
+			(3, "Silhouettes", "Find the objects by their silhouettes in the list."),
+			(4, "Anagram", "The names are jumbled. Work out each word and find the object!"),
+		};
+		foreach (var (level, name, text) in modes)
+		{
+			Start(level);
+			Assert.Equal(level, GlobalVariables.gameMode);
+			GameplayManager gm = GameplayManager.gameplayManager;
+			Assert.False(gm.enabled);
+			Read(text);
+			Assert.False(Engine.Require(Tutorial + "TutorialHolder").activeSelf);
+			Assert.True(gm.enabled && GameplayManager.gameStarted && !gm.gamePaused);
+			Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompleted" + name));
+			Engine.Run(1.5f);
+			Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+			TestGame.NoExceptions();
+		}
+	}
 }
