@@ -58,10 +58,10 @@ static class Program
 				Engine.Tap(Engine.Require(rest));
 				break;
 			case "tapat": Engine.Tap(F(a[1]), F(a[2])); break;
-			case "drag": Move(new[] { new Vector2(F(a[1]), F(a[2])) }, new[] { new Vector2(F(a[3]), F(a[4])) }, F(a[5])); break;
+			case "drag": Engine.Move(new[] { new Vector2(F(a[1]), F(a[2])) }, new[] { new Vector2(F(a[3]), F(a[4])) }, F(a[5])); break;
 			case "pinch":
 				float x = F(a[1]), y = F(a[2]), d1 = F(a[3]) / 2, d2 = F(a[4]) / 2;
-				Move(new[] { new Vector2(x - d1, y), new Vector2(x + d1, y) }, new[] { new Vector2(x - d2, y), new Vector2(x + d2, y) }, F(a[5]));
+				Engine.Move(new[] { new Vector2(x - d1, y), new Vector2(x + d1, y) }, new[] { new Vector2(x - d2, y), new Vector2(x + d2, y) }, F(a[5]));
 				break;
 			case "key": Input.InjectKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); Engine.Frame(); break;
 			case "call":
@@ -80,28 +80,6 @@ static class Program
 			case "prefs": foreach (string p in PlayerPrefs.Dump()) Console.WriteLine(p); break;
 			default: throw new ArgumentException("unknown command " + a[0]);
 		}
-	}
-
-	// Fingers pressed at from, moved to to over the seconds given, then lifted.
-	static void Move(Vector2[] from, Vector2[] to, float seconds)
-	{
-		int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
-		Vector2[] at = from.ToArray();
-		for (int f = 0; f <= frames + 1; f++)
-		{
-			TouchPhase phase = f == 0 ? TouchPhase.Began : f > frames ? TouchPhase.Ended : TouchPhase.Moved;
-			Touch[] touches = new Touch[from.Length];
-			for (int i = 0; i < from.Length; i++)
-			{
-				Vector2 next = f == 0 || f > frames ? at[i] : from[i] + (to[i] - from[i]) * ((float)f / frames);
-				touches[i] = new Touch { fingerId = i, position = next, deltaPosition = next - at[i], phase = phase };
-				at[i] = next;
-			}
-			Input.InjectMouse(at[0], phase != TouchPhase.Ended);
-			Input.InjectTouches(touches);
-			Engine.Frame();
-		}
-		Engine.Frame();
 	}
 
 	// a script's public numbers, flags and texts

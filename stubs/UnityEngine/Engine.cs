@@ -411,6 +411,27 @@ namespace UnityEngine
 			Vector3 screen = Camera.main.WorldToScreenPoint(collider.bounds.center);
 			Tap(screen.x, screen.y);
 		}
+		// Fingers pressed at from, moved to to over the seconds given, then lifted (the mouse follows the first finger).
+		public static void Move(Vector2[] from, Vector2[] to, float seconds)
+		{
+			int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+			Vector2[] at = from.ToArray();
+			for (int f = 0; f <= frames + 1; f++)
+			{
+				TouchPhase phase = f == 0 ? TouchPhase.Began : f > frames ? TouchPhase.Ended : TouchPhase.Moved;
+				Touch[] touches = new Touch[from.Length];
+				for (int i = 0; i < from.Length; i++)
+				{
+					Vector2 next = f == 0 || f > frames ? at[i] : from[i] + (to[i] - from[i]) * ((float)f / frames);
+					touches[i] = new Touch { fingerId = i, position = next, deltaPosition = next - at[i], phase = phase };
+					at[i] = next;
+				}
+				Input.InjectMouse(at[0], phase != TouchPhase.Ended);
+				Input.InjectTouches(touches);
+				Frame();
+			}
+			Frame();
+		}
 		public static void Pause(bool paused) { BroadcastAll("OnApplicationPause", paused); }
 		public static IEnumerable<GameObject> Roots { get { return objects.Where(g => g.transform.parent == null).ToArray(); } }
 	}

@@ -42,28 +42,8 @@ public class TutorialTests
 		LevelTests.Click(Tutorial + "TutorialHolder");
 	}
 
-	// Fingers pressed at from, moved to to over the seconds given, then lifted.
-	static void Touches(Vector2[] from, Vector2[] to, float seconds)
-	{
-		int frames = Mathf.RoundToInt(seconds / Engine.FrameTime);
-		Vector2[] at = from.ToArray();
-		for (int f = 0; f <= frames + 1; f++)
-		{
-			TouchPhase phase = f == 0 ? TouchPhase.Began : f > frames ? TouchPhase.Ended : TouchPhase.Moved;
-			Touch[] touches = new Touch[from.Length];
-			for (int i = 0; i < from.Length; i++)
-			{
-				Vector2 next = phase == TouchPhase.Moved ? from[i] + (to[i] - from[i]) * ((float)f / frames) : at[i];
-				touches[i] = new Touch { fingerId = i, position = next, deltaPosition = next - at[i], phase = phase };
-				at[i] = next;
-			}
-			Input.InjectMouse(at[0], phase != TouchPhase.Ended);
-			Input.InjectTouches(touches);
-			Engine.Frame();
-		}
-		Engine.Frame();
-	}
-	static void Pinch(float from, float to) { Touches(new[] { new Vector2(960 - from / 2, 540), new Vector2(960 + from / 2, 540) }, new[] { new Vector2(960 - to / 2, 540), new Vector2(960 + to / 2, 540) }, 0.5f); }
+	// Two fingers around the screen's centre, from one distance apart to another.
+	static void Pinch(float from, float to) { Engine.Move(new[] { new Vector2(960 - from / 2, 540), new Vector2(960 + from / 2, 540) }, new[] { new Vector2(960 - to / 2, 540), new Vector2(960 + to / 2, 540) }, 0.5f); }
 
 	static BoxCollider2D Sprite(ObjectProperties o) { return o.transform.Find("AnimationHolder/ObjectSprite").GetComponent<BoxCollider2D>(); }
 
@@ -122,7 +102,7 @@ public class TutorialTests
 		Assert.Equal(2.5f, camera.orthographicSize);
 		Read("Drag with one finger to move the picture.");
 		Vector3 before = camera.transform.position;
-		Touches(new[] { new Vector2(960, 540) }, new[] { new Vector2(1300, 540) }, 0.5f);
+		Engine.Move(new[] { new Vector2(960, 540) }, new[] { new Vector2(1300, 540) }, 0.5f);
 		Assert.NotEqual(before, camera.transform.position);
 		Read("Pinch two fingers to zoom out.");
 		Pinch(600, 200);
