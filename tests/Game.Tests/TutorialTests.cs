@@ -35,7 +35,7 @@ public class TutorialTests
 	// Waits for the popup's text to begin, taps to show it whole and taps again to go on.
 	static void Read(string text)
 	{
-		TestGame.Until(() => TextTutorial.text != "" && Engine.Require(Tutorial + "TutorialHolder").activeSelf);
+		TestGame.Until(() => TextTutorial.text != "" && text.StartsWith(TextTutorial.text) && Engine.Require(Tutorial + "TutorialHolder").activeSelf);
 		LevelTests.Click(Tutorial + "TutorialHolder");
 		Engine.Run(0.2f);
 		Assert.Equal(text, TextTutorial.text);
