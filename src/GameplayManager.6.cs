@@ -1143,6 +1143,8 @@ public partial class GameplayManager : MonoBehaviour
 		GlobalVariables.coins += coinsCollected;
 		PlayerPrefs.SetInt ("Coins", GlobalVariables.coins);
 		PlayerPrefs.Save ();
+		// The double-coins offer shows once its rewarded video answers ready (VideoRewardStatus).
+		ZenvirixCMS.Instance.IsVideoRewardAvailable (int.Parse (ZenvirixCMS.doubleCoinsVideoReward));
 		
 		if (!GlobalVariables.oneLevelFinished) 
 		{

@@ -19,6 +19,37 @@ public class LevelSelectManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The shop shows the store's prices and the packs' amounts, as the level's shop does
+	/// (GameplayManager); once ads are removed, the remove-ads offers and restore are hidden and the
+	/// plain packs 2 and 3 shown in their place.
+	/// </summary>
+	void Start ()
+	{
+		LevelSelectControler shop = LevelSelectControler.Instance;
+		shop.coins600PriceText.text = ZenvirixAndroidInApps.coins600Price;
+		shop.coins1500PriceText.text = ZenvirixAndroidInApps.coins1500Price;
+		shop.coins2500PriceText.text = ZenvirixAndroidInApps.coins2500Price;
+		shop.coins1500RAPriceText.text = ZenvirixAndroidInApps.coins1500Price;
+		shop.coins2500RAPriceText.text = ZenvirixAndroidInApps.coins2500Price;
+		shop.removeAdsPriceText.text = ZenvirixAndroidInApps.removeAdsPrice;
+		shop.coins600AmountText.text = GlobalVariables.coinsInappValues [0].ToString ();
+		shop.coins1500AmountText.text = GlobalVariables.coinsInappValues [1].ToString ();
+		shop.coins2500AmountText.text = GlobalVariables.coinsInappValues [2].ToString ();
+		shop.coins1500RAAmountText.text = GlobalVariables.coinsInappValues [1].ToString ();
+		shop.coins2500RAAmountText.text = GlobalVariables.coinsInappValues [2].ToString ();
+		if (GlobalVariables.removeAdsBought) {
+			shop.removeAdsButton.interactable = false;
+			shop.removeAdsIconGameObject.SetActive (false);
+			shop.removeAdsBoughtIconGameObject.SetActive (true);
+			shop.restoreInappsHolder.SetActive (false);
+			shop.coinsPack2PlusRemoveAdsHolder.SetActive (false);
+			shop.coinsPack3PlusRemoveAdsHolder.SetActive (false);
+			shop.coinsPack2Holder.SetActive (true);
+			shop.coinsPack3Holder.SetActive (true);
+		}
+	}
+
+	/// <summary>
 	/// A world button. A world opens once the player has the stars it requires.
 	/// </summary>
 	public void SelectWorld (int world)

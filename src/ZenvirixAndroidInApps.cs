@@ -530,6 +530,20 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 
     public void RestoreInapps()
     {
-
+        // The store answers with PriceForAllInApps, whose bought flags restore what was bought.
+        try
+        {
+            using (AndroidJavaClass javaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            {
+                using (AndroidJavaObject obj_Activity = javaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    obj_Activity.Call("RestoreInapps");
+                }
+            }
+        }
+        catch
+        {
+            Debug.Log("Error Contacting Android - RestoreInapps!");
+        }
     }
 }

@@ -256,6 +256,7 @@ public class ZenvirixCMS : MonoBehaviour
                         PlayerPrefs.Save();
 
                         LevelControler.Instance.doubleCoinsInterfaceHolder.GetComponent<Animator>().Play("DoubleCoinsButtonDepart",0,0.0f);
+                        LevelControler.Instance.doubleCoinsInterfaceHolder.GetComponentInChildren<Button>().interactable = false;
                         LevelControler.Instance.plusCoinsHolder.SetActive(true);
                         LevelControler.Instance.plusCoinsTextHolder.text = "+" + (GameplayManager.gameplayManager.coinsCollected*2).ToString();
 
