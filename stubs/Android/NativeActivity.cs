@@ -32,8 +32,9 @@ namespace UnityEngine.Android
 				case "IsBannerAvailable": Send(CMS, "BannerStatus", "Ready"); break;
 				case "IsInterstitialAvailable": Send(CMS, "InterstitialStatus", "Ready#" + id); break;
 				case "ShowInterstitial":
-				case "ShowStartInterstitial":
-				case "ShowExitInterstitial": FullScreen(method + " " + id, "InterstitialStatus", "Ready#" + id); break;
+				case "ShowStartInterstitial": FullScreen(method + " " + id, "InterstitialStatus", "Ready#" + id); break;
+				// the activity closes behind the exit ad
+				case "ShowExitInterstitial": FullScreen(method + " " + id, "InterstitialStatus", "Ready#" + id); Application.Quit(); break;
 				case "IsVideoRewardAvailable": Send(CMS, "VideoRewardStatus", "Ready#" + id); break;
 				case "ShowVideoReward": FullScreen(method + " " + id, "VideoRewardStatus", "Started#" + id, "Ended#" + id, "Reward#" + id); break;
 				case "IsStickeeAdsAvailable": Send(CMS, "StickeeStatus", "Ready#" + id); break;
