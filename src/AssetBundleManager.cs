@@ -278,8 +278,8 @@ public class AssetBundleManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Unloads the current bundle together with the objects loaded from it, then empties the cache;
-	/// CleanCache returns false while the cache is in use. The "Downloaded" markers in PlayerPrefs
-	/// are left as they are.
+	/// CleanCache returns false while the cache is in use. Then it deletes the "Downloaded" markers
+	/// of the locations in levelLocations, so no marker claims a bundle the cache no longer holds.
 	/// </summary>
 	public void ClearAllCache()
 	{
@@ -290,6 +290,12 @@ public class AssetBundleManager : MonoBehaviour {
 			Debug.LogWarning("Successfully cleaned all caches.");
 		else
 			Debug.LogWarning("Cache was in use.");
+		foreach (List<int> locations in GlobalVariables.levelLocations) {
+			foreach (int location in locations) {
+				PlayerPrefs.DeleteKey ("Level" + location + "Downloaded");
+			}
+		}
+		PlayerPrefs.Save();
 	}
 	
 	public void StartDownloadScene(string sceneToDownload,int versionToCheck)
