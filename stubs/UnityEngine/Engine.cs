@@ -1,7 +1,8 @@
 // Stand-in for the engine (UnityEngine): the player loop that the real engine runs. Not an engine API:
 // the host and the tests call Engine to boot a scene, run frames and inject input.
-// Frame order: time, input, native messages, physics messages, Start, Update, Invoke, coroutines,
-// LateUpdate, OnGUI, end-of-frame coroutines, deferred Destroy, scene load.
+// Frame order: time, scene load (asked for in the frame before), input, native messages, physics
+// messages, Start, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, deferred
+// Destroy. A loaded scene's objects thus wake and start in one frame, as in the engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -64,6 +65,7 @@ namespace UnityEngine
 		{
 			frame++;
 			Time.Advance(FrameTime);
+			SceneManager.LoadPending();
 			Input.BeginFrame();
 			AndroidJavaObject.Deliver();
 			Physics2D.Simulate();
@@ -89,7 +91,6 @@ namespace UnityEngine
 			RunCoroutines(true);
 			foreach (var d in doomed.ToArray())
 				if (d.Value <= Time.time) { doomed.Remove(d); DestroyNow(d.Key); }
-			SceneManager.LoadPending();
 		}
 
 		public static void Run(float seconds)

@@ -1,5 +1,5 @@
 // Stand-in for the engine (UnityEngine): the orthographic Camera and 2D physics (box colliders,
-// RaycastAll at a point, trigger and OnMouseDown messages). No rigid bodies, no drawing.
+// RaycastAll at a point, trigger, OnMouseDown and pointer press messages). No rigid bodies, no drawing.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -79,8 +79,9 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+		static GameObject pressed;
 
-		internal static void Reset() { touching.Clear(); }
+		internal static void Reset() { touching.Clear(); pressed = null; }
 		static IEnumerable<Collider2D> Colliders()
 		{
 			return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live).ToArray();
@@ -107,6 +108,15 @@ namespace UnityEngine
 			{
 				RaycastHit2D[] hits = RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 				if (hits.Length > 0) hits[0].collider.gameObject.SendMessage("OnMouseDown");
+				// A press on an object with pointer handlers, hit by its collider (there is no layout),
+				// goes to them, and the release to the same object, as the event system does.
+				pressed = hits.Select(h => h.collider.gameObject).FirstOrDefault(g => g.GetComponent<EventSystems.IPointerDownHandler>() != null);
+				if (pressed != null) UI.UI.Press(pressed);
+			}
+			else if (Input.GetMouseButtonUp(0) && pressed != null)
+			{
+				UI.UI.Release(pressed);
+				pressed = null;
 			}
 		}
 		static bool Overlap(Bounds a, Bounds b)
