@@ -127,7 +127,6 @@ public class LevelSelectManager : MonoBehaviour
 			SoundManager.Instance.Play_LockedWorldClick ();
 			return;
 		}
-		canSelectLevel = false;
 		SoundManager.Instance.Play_LevelSelected ();
 		GlobalVariables.selectedLevel = level;
 		GlobalVariables.gameMode = GlobalVariables.levelTypes [GlobalVariables.selectedWorld] [level];

@@ -14,7 +14,7 @@ public class MainMenuTests
 		TestGame.ToMainMenu();
 		Click("Canvas/LevelSelect/Worlds/World0");
 		Click("Canvas/LevelSelect/Levels/World0/Level0");
-		Assert.False(LevelSelectManager.levelSelectManager.canSelectLevel);
+		Assert.True(LevelSelectControler.Instance.clickBlocker.activeSelf);
 		Assert.Equal("MainMenu", TestGame.Scene);
 		TestGame.Until(() => TestGame.Scene == "LoadingScene");
 		Assert.Equal("Level", GlobalVariables.sceneToLoad);
