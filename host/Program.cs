@@ -122,7 +122,8 @@ static class Program
 				: c is Animator an ? an.ToString()
 				: c is AudioSource s ? "playing=" + s.isPlaying + " clip=" + (s.clip ? s.clip.name : "none")
 				: c is ParticleSystem ps ? "playing=" + ps.isPlaying
-				: c is Transform tr ? "position=" + tr.position
+				: c is Transform tr ? "position=" + tr.position + (tr is RectTransform rt && rt.anchoredPosition != Vector2.zero ? " anchoredPosition=" + rt.anchoredPosition : "")
+				: c is Camera cam ? "orthographicSize=" + cam.orthographicSize.ToString("0.###", CultureInfo.InvariantCulture)
 				: c.GetType().Assembly == typeof(Program).Assembly || c.GetType().Assembly == typeof(Engine).Assembly ? (c is Behaviour be ? "enabled=" + be.enabled : "")
 				: Fields(c);
 			Console.WriteLine("  " + c.GetType().Name + " " + value);

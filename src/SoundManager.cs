@@ -148,9 +148,10 @@ public class SoundManager : MonoBehaviour
 		// Starts at a random point in the clip. Requires a clip to be assigned.
 		sound.time = Random.Range(0f,sound.clip.length);
 		sound.Play();
-		while (sound.volume != 0) 
+		// Steps up from 0 by at most time a frame, as FadeOut steps down, back to the volume it had.
+		while (sound.volume != originalVolume) 
 		{
-			sound.volume = Mathf.MoveTowards(0, originalVolume, time);
+			sound.volume = Mathf.MoveTowards(sound.volume, originalVolume, time);
 			yield return null;
 		}
 		sound.volume = originalVolume;

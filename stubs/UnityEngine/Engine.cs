@@ -158,13 +158,17 @@ namespace UnityEngine
 			if (!b.awoken) { b.awoken = true; Message(b, "Awake", null); }
 			if (b.enabledValue && !b.destroyed && b.gameObject.activeInHierarchy) Message(b, "OnEnable", null);
 		}
-		// Runs Awake and OnEnable through a tree that has just become active.
+		// Runs Awake and OnEnable through a tree that has just become active; its particle systems
+		// start again (play on awake).
 		internal static void Awaken(GameObject root)
 		{
 			foreach (Transform t in root.transform.Tree())
 				if (t.gameObject.activeInHierarchy)
+				{
 					foreach (MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour>().ToArray())
 						if (!b.destroyed && t.gameObject.activeInHierarchy) Wake(b);
+					foreach (ParticleSystem p in t.gameObject.components.OfType<ParticleSystem>()) p.Play();
+				}
 		}
 		internal static void ActivationChanged(GameObject go, bool active)
 		{
