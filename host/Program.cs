@@ -120,7 +120,7 @@ static class Program
 				: c is Image i ? "fillAmount=" + i.fillAmount.ToString("0.###", CultureInfo.InvariantCulture) + " sprite=" + (i.sprite ? i.sprite.name : "none")
 				: c is Button b ? "interactable=" + b.interactable
 				: c is Animator an ? an.ToString()
-				: c is AudioSource s ? "playing=" + s.isPlaying + " clip=" + (s.clip ? s.clip.name : "none")
+				: c is AudioSource s ? "playing=" + s.isPlaying + " volume=" + s.volume.ToString("0.###", CultureInfo.InvariantCulture) + " clip=" + (s.clip ? s.clip.name : "none")
 				: c is ParticleSystem ps ? "playing=" + ps.isPlaying
 				: c is Transform tr ? "position=" + tr.position + (tr is RectTransform rt && rt.anchoredPosition != Vector2.zero ? " anchoredPosition=" + rt.anchoredPosition : "")
 				: c is Camera cam ? "orthographicSize=" + cam.orthographicSize.ToString("0.###", CultureInfo.InvariantCulture)
