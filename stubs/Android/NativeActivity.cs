@@ -76,13 +76,13 @@ namespace UnityEngine.Android
 			}
 		}
 
-		// a full-screen ad: the game's music and time stop while it shows, then its answers
+		// a full-screen ad: the game's music and time stop while it shows for a second, then its answers
 		static void FullScreen(string ad, string method, params string[] messages)
 		{
 			Show(ad);
 			Send(CMS, "RegulateMusic", "off");
-			foreach (string message in messages) Send(CMS, method, message);
-			Send(CMS, "RegulateMusic", "on");
+			foreach (string message in messages) Send(CMS, method, message, 1);
+			Send(CMS, "RegulateMusic", "on", 1);
 		}
 
 		static string Catalogue()
@@ -95,9 +95,9 @@ namespace UnityEngine.Android
 			Engine.output("Android: " + what);
 		}
 
-		static void Send(string objectName, string method, string message)
+		static void Send(string objectName, string method, string message, float after = 0)
 		{
-			AndroidJavaObject.UnitySendMessage(objectName, method, message);
+			AndroidJavaObject.UnitySendMessage(objectName, method, message, after);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		static readonly List<string[]> messages = new List<string[]>();
+		static readonly List<KeyValuePair<float, string[]>> messages = new List<KeyValuePair<float, string[]>>();
 		internal static void Reset() { messages.Clear(); }
 
 		public void Call(string method, params object[] args)
@@ -19,15 +19,16 @@ namespace UnityEngine
 		}
 		public void Dispose() { }
 
-		// what the native side does to answer: a message to a GameObject, delivered next frame
-		internal static void UnitySendMessage(string objectName, string method, string message)
+		// what the native side does to answer: a message to a GameObject, delivered next frame or once
+		// `after` seconds of real time have passed
+		internal static void UnitySendMessage(string objectName, string method, string message, float after = 0)
 		{
-			messages.Add(new[] { objectName, method, message });
+			messages.Add(new KeyValuePair<float, string[]>(Time.realtimeSinceStartup + after, new[] { objectName, method, message }));
 		}
 		internal static void Deliver()
 		{
-			string[][] due = messages.ToArray();
-			messages.Clear();
+			string[][] due = messages.Where(m => m.Key <= Time.realtimeSinceStartup).Select(m => m.Value).ToArray();
+			messages.RemoveAll(m => m.Key <= Time.realtimeSinceStartup);
 			foreach (string[] m in due)
 			{
 				GameObject target = GameObject.Find(m[0]);

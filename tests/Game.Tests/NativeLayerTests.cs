@@ -12,6 +12,9 @@ public class NativeLayerTests
 
 	static void Click(string path) { LevelTests.Click(path); Engine.Frame(); }
 
+	// a full-screen ad shows for a second before its answers come
+	static void AfterTheAd() { Engine.Run(1.1f); }
+
 	static string DialogTitle(string canvas) { return TestGame.Get<Text>(canvas + "PopupDialog/AnimationHolder/RatePopup/Header/TextLevel").text; }
 
 	static void FindAll(GameplayManager gm)
@@ -72,6 +75,7 @@ public class NativeLayerTests
 		int coins = GlobalVariables.coins;
 		Click(Shop + "WatchVideoButton");
 		Assert.Contains("Android: ShowVideoReward " + ZenvirixCMS.coinsVideoReward, TestGame.Output);
+		AfterTheAd();
 		Assert.Equal(coins + GlobalVariables.coinsForWatchedVideo, GlobalVariables.coins);
 		Assert.Equal(GlobalVariables.coins, PlayerPrefs.GetInt("Coins"));
 		Assert.Equal(GlobalVariables.coins.ToString(), LevelSelectControler.Instance.coinsNumber.text);
@@ -84,6 +88,7 @@ public class NativeLayerTests
 		Assert.True(LevelControler.Instance.watchVideoPanel.activeSelf);
 		Assert.True(gm.gamePaused);
 		Click(Canvas + "WatchVideoPanel/YesButton");
+		AfterTheAd();
 		Assert.Equal(GlobalVariables.coinsForWatchedVideo, GlobalVariables.coins);
 		Assert.Equal(GlobalVariables.coins, PlayerPrefs.GetInt("Coins"));
 		Assert.False(LevelControler.Instance.watchVideoPanel.activeSelf);
@@ -102,11 +107,13 @@ public class NativeLayerTests
 		Assert.True(LevelControler.Instance.doubleCoinsInterfaceHolder.activeSelf);
 		int coins = GlobalVariables.coins, collected = gm.coinsCollected;
 		Click(Canvas + "GameOverPanel/DoubleCoinsHolder/DoubleCoinsButton");
+		AfterTheAd();
 		Assert.Equal(coins + collected, GlobalVariables.coins);
 		Assert.Equal(GlobalVariables.coins, PlayerPrefs.GetInt("Coins"));
 		Assert.Equal("+" + 2 * collected, LevelControler.Instance.plusCoinsTextHolder.text);
 		Assert.Equal((2 * collected).ToString(), LevelControler.Instance.levelFinishedCoinsRewardText.text);
 		Click(Canvas + "GameOverPanel/DoubleCoinsHolder/DoubleCoinsButton");
+		AfterTheAd();
 		Assert.Equal(coins + collected, GlobalVariables.coins);
 		TestGame.NoExceptions();
 	}
@@ -118,6 +125,8 @@ public class NativeLayerTests
 		GameObject adView = Engine.Require(Canvas + "PausePanel/PauseNativeAdHolder/AdView");
 		Click(Canvas + "GameplayPanel/PauseButton");
 		Assert.Contains("Android: ShowInterstitial " + ZenvirixCMS.pauseInterstitial, TestGame.Output);
+		Assert.Equal(0f, Time.timeScale);
+		AfterTheAd();
 		Assert.Contains("Interstitial sa ID-jem: " + ZenvirixCMS.pauseInterstitial + " je dostupan", Engine.log);
 		Assert.Equal(1f, Time.timeScale);
 		Engine.Run(0.6f);
@@ -130,6 +139,7 @@ public class NativeLayerTests
 		Engine.Run(1.1f);
 		Assert.Contains("Android: ShowInterstitial " + ZenvirixCMS.forcePauseInterstitial, TestGame.Output);
 		Assert.True(adView.activeSelf);
+		AfterTheAd();
 		Engine.Run(gm.pauseCounterTime);
 		Click(Canvas + "PausePanel/ContinueButtonHolder");
 		Assert.False(adView.activeSelf);
