@@ -187,4 +187,65 @@ public class TutorialTests
 			TestGame.NoExceptions();
 		}
 	}
+
+	[Fact]
+	public void TheMosaicTutorialHasAMisplacedPartSelectedAndSwappedHome()
+	{
+		Start(8);
+		Read("The picture is mixed up. Put it back together!");
+		Read("Tap a piece, then tap the piece in its place to swap them.");
+		TutorialManager tutorial = Manager;
+		MosaicGameManager mosaic = tutorial.mosaicGameManager;
+		MosaicPartScript part = tutorial.mosaicPart, home = tutorial.secondMosaicPart;
+		Assert.NotEqual(part.originalPositionIndex, part.currentPositionIndex);
+		Assert.Equal(part.originalPositionIndex, home.currentPositionIndex);
+		Assert.All(mosaic.mosaicParts.Where(p => p != part && p != home), p => Assert.False(p.enabled));
+		Assert.True(Engine.Require(Tutorial + "MaskHoleHolder").activeSelf);
+		Assert.True(Engine.Require(Tutorial + "TutorialHands/TapHandAnimationHolder").activeSelf);
+
+		UI.Click(part.gameObject);
+		Engine.Frame();
+		Assert.Same(part, mosaic.selectedPart);
+		TestGame.Until(() => part.enabled);
+		UI.Click(home.gameObject);
+		Engine.Frame();
+		Assert.Equal(part.originalPositionIndex, part.currentPositionIndex);
+
+		Read("Well done! Now finish the picture.");
+		Engine.Run(1.5f);
+		Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+		Assert.All(mosaic.mosaicParts, p => Assert.True(p.enabled));
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompletedMosaicGame"));
+		Assert.True(GameplayManager.gameplayManager.enabled && MosaicGameManager.gameStarted);
+		TestGame.NoExceptions();
+	}
+
+	[Fact]
+	public void TheMemoryTutorialHasTheTwoMatchingCardsTurned()
+	{
+		Start(9);
+		Read("Turn the cards over and find the matching pairs!");
+		Read("Tap two cards with the same object.");
+		TutorialManager tutorial = Manager;
+		MemoryGameManager memory = tutorial.memoryGameManager;
+		CardScript first = tutorial.card1, second = tutorial.card2;
+		Assert.Equal(first.index, second.index);
+		Assert.All(memory.cards.Where(c => c != first), c => Assert.False(c.GetComponent<BoxCollider2D>().enabled));
+		Assert.True(Engine.Require(Tutorial + "MaskHoleHolder").activeSelf);
+
+		Engine.Tap(first.gameObject);
+		Assert.True(first.turned);
+		TestGame.Until(() => second.GetComponent<BoxCollider2D>().enabled);
+		Engine.Tap(second.gameObject);
+		TestGame.Until(() => second.done);
+		Assert.True(first.done);
+
+		Read("Great! Now find all the other pairs.");
+		Engine.Run(1.5f);
+		Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+		Assert.All(memory.cards, c => Assert.True(c.GetComponent<BoxCollider2D>().enabled));
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompletedMemoryGame"));
+		Assert.True(GameplayManager.gameplayManager.enabled && GameplayManager.gameStarted);
+		TestGame.NoExceptions();
+	}
 }
