@@ -22,14 +22,13 @@ public class TutorialTests
 	}
 
 	// A fresh start with the levels of world 0 unlocked, no tutorial done yet.
-	static string Start(int level)
+	static void Start(int level)
 	{
 		string data = TestGame.NewData();
 		TestGame.Boot(data);
 		PlayerPrefs.SetString("LevelStars_World0", "5,5,5,5,5,5,5,5,5,5,5,0");
 		PlayerPrefs.Save();
 		Open(data, level);
-		return data;
 	}
 
 	// Waits for the popup's text to begin, taps to show it whole and taps again to go on.
