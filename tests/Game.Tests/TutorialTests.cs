@@ -170,6 +170,8 @@ public class TutorialTests
 			(2, "Pictures", "Find the objects shown as pictures in the list."),
 			(3, "Silhouettes", "Find the objects by their silhouettes in the list."),
 			(4, "Anagram", "The names are jumbled. Work out each word and find the object!"),
+			(6, "SceneParts", "Find where each part of the scene belongs and tap it there."),
+			(7, "FindTheDifference", "Find the differences between the two pictures and tap them."),
 		};
 		foreach (var (level, name, text) in modes)
 		{
@@ -245,6 +247,40 @@ public class TutorialTests
 		Assert.All(memory.cards, c => Assert.True(c.GetComponent<BoxCollider2D>().enabled));
 		Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompletedMemoryGame"));
 		Assert.True(GameplayManager.gameplayManager.enabled && GameplayManager.gameStarted);
+		TestGame.NoExceptions();
+	}
+
+	[Fact]
+	public void TheFlashlightTutorialHasTheLightDraggedOntoAnObjectAndTheObjectTapped()
+	{
+		Start(5);
+		GameplayManager gm = GameplayManager.gameplayManager;
+		Read("It's dark here! Use the flashlight to look around.");
+		Read("Drag the light over the object, then tap it.");
+		TutorialManager tutorial = Manager;
+		ObjectProperties target = tutorial.flashlightTutorialObject.GetComponent<ObjectProperties>();
+		FlashLightControler light = tutorial.flashLightHolder.GetComponent<FlashLightControler>();
+		Assert.True(Vector2.Distance(light.transform.position, target.transform.position) > 1.7f);
+		Assert.True(light.enabled);
+		Assert.True(Engine.Require(Tutorial + "TutorialHands/TapHandAnimationHolder").activeSelf);
+		Assert.All(gm.currentHiddenObjects, o => Assert.False(Sprite(o).enabled));
+
+		// a finger held a fifth of the screen under the object brings the light onto it
+		Vector2 finger = Camera.main.WorldToScreenPoint(target.transform.position) - new Vector3(0, Screen.height / 5, 0);
+		Engine.Move(new[] { finger }, new[] { finger }, 2f);
+		Assert.True(Vector2.Distance(light.transform.position, target.transform.position) < 0.4f);
+		Assert.False(light.enabled);
+		Assert.True(Sprite(target).enabled);
+		LevelTests.Tap(target);
+		Assert.DoesNotContain(target, gm.currentHiddenObjects);
+
+		Read("Well done! Find the rest in the dark.");
+		Engine.Run(1.5f);
+		Assert.Null(Engine.FindAny(LevelTests.Canvas + "Tutorial"));
+		Assert.True(light.enabled);
+		Assert.Equal(GlobalVariables.basicPointsValue, gm.score);
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompletedFlashlight"));
+		Assert.True(gm.enabled && GameplayManager.gameStarted);
 		TestGame.NoExceptions();
 	}
 }
