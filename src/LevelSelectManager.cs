@@ -20,6 +20,7 @@ public class LevelSelectManager : MonoBehaviour
 	public Text exitPopupText;	//Text with do you want to leave this game
 	public Text exitPopupYesText;	//Text with yes
 	public Text exitPopupNoText;	//Text with no
+	private bool exitPopupShown;	//ExitCrossPromotion fills its app names in its Awake, when the popup first opens
 
 	void Awake ()
 	{
@@ -88,6 +89,7 @@ public class LevelSelectManager : MonoBehaviour
 			LevelSelectControler.Instance.worldsScrollRectHolder.SetActive (true);
 		} else {
 			menuManager.ShowPopUpMenu (exitPopup);
+			exitPopupShown = true;
 		}
 	}
 
@@ -282,6 +284,11 @@ public class LevelSelectManager : MonoBehaviour
 		exitPopupText.text = LanguageManager.doYouWantToLeaveThisGame;
 		exitPopupYesText.text = LanguageManager.yes;
 		exitPopupNoText.text = LanguageManager.no;
+		// After a language change the notifications and the exit popup's app names follow it.
+		FindObjectOfType<NotificationsManager> ().ChangeNotificationsAccordingToLanguage ();
+		if (exitPopupShown) {
+			exitPopup.GetComponent<ExitCrossPromotion> ().RefreshAppNames ();
+		}
 
 		ShowWorldsAndLevels ();
 	}
