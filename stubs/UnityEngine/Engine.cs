@@ -379,7 +379,8 @@ namespace UnityEngine
 			if (type.IsEnum) return Enum.Parse(type, text);
 			return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
-		// Finds an object by its path, active or not, in the scene or among the kept objects.
+		// Finds an object by its path, active or not, in the scene or among the kept objects. A name may
+		// end in [N]: the Nth (from 0) of the objects of that name there, in sibling order (Choice(Clone)[1]).
 		public static GameObject Require(string path)
 		{
 			GameObject found = FindAny(path);
@@ -388,14 +389,29 @@ namespace UnityEngine
 		}
 		public static GameObject FindAny(string path)
 		{
-			string[] parts = path.Split(new[] { '/' }, 2);
-			foreach (GameObject g in objects.ToArray())
-				if (g.transform.parent == null && g.name == parts[0])
+			string[] parts = path.Split('/');
+			int index = Indexed(ref parts[0]);
+			var roots = objects.ToArray().Where(g => g.transform.parent == null && g.name == parts[0]);
+			foreach (GameObject g in index < 0 ? roots : roots.Skip(index).Take(1))
+			{
+				Transform t = g.transform;
+				for (int i = 1; i < parts.Length && t != null; i++)
 				{
-					Transform t = parts.Length == 1 ? g.transform : g.transform.Find(parts[1]);
-					if (t != null) return t.gameObject;
+					string name = parts[i];
+					int n = Indexed(ref name);
+					t = t.children.Where(c => c.name == name && !c.destroyed).ElementAtOrDefault(Math.Max(n, 0));
 				}
+				if (t != null) return t.gameObject;
+			}
 			return null;
+		}
+		// "Name[N]" becomes "Name" and gives N; a name without an index gives -1
+		static int Indexed(ref string name)
+		{
+			int open = name.LastIndexOf('[');
+			if (open < 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(open + 1, name.Length - open - 2), out int n) || n < 0) return -1;
+			name = name.Substring(0, open);
+			return n;
 		}
 		// A finger down and up at a screen pixel (the mouse follows the first finger).
 		public static void Tap(float x, float y)

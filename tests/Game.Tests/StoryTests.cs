@@ -39,7 +39,8 @@ public class StoryTests
 		Next();
 		Next();
 		TestGame.Until(() => Manager.rightCharacterChoicesHolder.childCount == 3);
-		Hold(Manager.rightCharacterChoicesHolder.GetChild(answer).gameObject, 0.5f);
+		// the answers are all Choice(Clone): the host's path names which one
+		Hold(Engine.Require(Story + "RightChoices/ChoicesPanel/ChoicesHolder/Choice(Clone)[" + answer + "]"), 0.5f);
 		Next();
 		TestGame.Until(() => LevelControler.Instance.finishHomeButton.activeSelf);
 	}
