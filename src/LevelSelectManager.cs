@@ -57,6 +57,15 @@ public class LevelSelectManager : MonoBehaviour
 			shop.coinsPack2Holder.SetActive (true);
 			shop.coinsPack3Holder.SetActive (true);
 		}
+		// The menu's music, as GameplayManager starts the level's; the gameplay music does not go on here.
+		SoundManager.Instance.Stop_GameplayMusic ();
+		SoundManager.Instance.Play_MenuMusic ();
+		// From the splash the fake loading comes first: the native loading screen's answers to
+		// ZenvirixCMS.FakeLoadingStatus ask for the start interstitial.
+		if (FakeLoading.showFakeLoading) {
+			FakeLoading.showFakeLoading = false;
+			ZenvirixCMS.Instance.CMSLoadingStarted ();
+		}
 	}
 
 	void Update ()
@@ -151,6 +160,7 @@ public class LevelSelectManager : MonoBehaviour
 
 	public IEnumerator LoadLevelAfterDelay (float delay)
 	{
+		SoundManager.Instance.Stop_MenuMusic ();
 		yield return new WaitForSeconds (delay);
 		GlobalVariables.sceneToLoad = "Level";
 		SceneManager.LoadScene ("LoadingScene");

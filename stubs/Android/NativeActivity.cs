@@ -43,9 +43,9 @@ namespace UnityEngine.Android
 				case "HideBanner":
 				case "ShowStickeeAds":
 				case "HideStickeeAds": Show(method + " " + id); break;
-				// the start: the loading screen is done, the content manager is up, the start ad is 1;
-				// the store has connected by then and sends its prices
-				case "CMSLoadingStarted": Send(CMS, "FakeLoadingStatus", "Ready"); break;
+				// the start: the loading screen is up, and a second later done; the content manager is up,
+				// the start ad is 1; the store has connected by then and sends its prices
+				case "CMSLoadingStarted": Send(CMS, "FakeLoadingStatus", "Ready"); Send(CMS, "FakeLoadingStatus", "Ready", 1); break;
 				case "CMSLoadingHidden":
 					Send(CMS, "OnCMSReady", "true");
 					Send(InApps, "OnInAppLoad", "1#0");

@@ -52,7 +52,8 @@ public class StartTests
 		Assert.Equal(1f, last);
 		Assert.True(CrossPromotion.loadingFinished);
 		Assert.Equal("MainMenu", TestGame.Scene);
-		Assert.True(FakeLoading.showFakeLoading);
+		// the splash's flag is the menu's, which reads it once
+		Assert.False(FakeLoading.showFakeLoading);
 		ServicesOnceEach();
 
 		GlobalVariables.sceneToLoad = "MainMenu";
@@ -68,6 +69,7 @@ public class StartTests
 	{
 		TestGame.Boot(null, SystemLanguage.German);
 		TestGame.ToMainMenu();
+		AfterTheStartInterstitial();
 		GlobalVariables.sceneToLoad = "MainMenu";
 		Application.LoadLevel("LoadingScene");
 		TestGame.Until(() => TestGame.Scene == "LoadingScene");
@@ -84,6 +86,43 @@ public class StartTests
 		Assert.Equal("LoadingScene", TestGame.Scene);
 		Engine.Run(0.8f);
 		Assert.Equal("MainMenu", TestGame.Scene);
+	}
+
+	// the native loading screen's second answer comes after a second, then the ad shows for a second
+	internal static void AfterTheStartInterstitial() { Engine.Run(2.5f); }
+
+	static void MenuMusicOnly(bool playing)
+	{
+		Assert.Equal(playing, SoundManager.Instance.menuMusic[0].isPlaying);
+		Assert.False(SoundManager.Instance.gameplayMusic[0].isPlaying);
+	}
+
+	[Fact]
+	public void TheMenuShowsTheStartInterstitialOnceAfterTheSplashAndPlaysOnlyItsMusic()
+	{
+		TestGame.Boot();
+		TestGame.ToMainMenu();
+		AfterTheStartInterstitial();
+		Assert.Single(TestGame.Output, l => l == "Android: ShowStartInterstitial 1");
+		MenuMusicOnly(true);
+
+		GameplayManager gm = LevelTests.Play(0, 0);
+		Assert.True(SoundManager.Instance.gameplayMusic[0].isPlaying);
+		while (gm.currentHiddenObjects.Count > 0) LevelTests.Tap(gm.currentHiddenObjects[0]);
+		TestGame.Until(() => LevelControler.Instance.finishReplayButton.activeSelf);
+		LevelTests.Click(LevelTests.Canvas + "GameOverPanel/HomeButton");
+		TestGame.ToMainMenu();
+		AfterTheStartInterstitial();
+		Assert.Single(TestGame.Output, l => l == "Android: ShowStartInterstitial 1");
+		MenuMusicOnly(true);
+
+		PlayerPrefs.SetInt("MusicOn", 0);
+		PlayerPrefs.Save();
+		TestGame.Boot(Application.persistentDataPath);
+		TestGame.ToMainMenu();
+		AfterTheStartInterstitial();
+		MenuMusicOnly(false);
+		TestGame.NoExceptions();
 	}
 
 	[Fact]
