@@ -108,8 +108,7 @@ public class StartTests
 
 		GameplayManager gm = LevelTests.Play(0, 0);
 		Assert.True(SoundManager.Instance.gameplayMusic[0].isPlaying);
-		while (gm.currentHiddenObjects.Count > 0) LevelTests.Tap(gm.currentHiddenObjects[0]);
-		TestGame.Until(() => LevelControler.Instance.finishReplayButton.activeSelf);
+		LevelTests.FindAll(gm);
 		LevelTests.Click(LevelTests.Canvas + "GameOverPanel/HomeButton");
 		TestGame.ToMainMenu();
 		AfterTheStartInterstitial();
