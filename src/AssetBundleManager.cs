@@ -262,6 +262,8 @@ public class AssetBundleManager : MonoBehaviour {
 			setServerPathAtRuntime = false;
 		}
 		if (setServerPathAtRuntime) {
+			// Used once: a later fetch of the versions, as on resume, starts no download.
+			setServerPathAtRuntime = false;
 			AssetBundleDownloadSceneCheck ();
 		}
 	}
@@ -344,6 +346,9 @@ public class AssetBundleManager : MonoBehaviour {
 			// Waiting for this check matters because it binds progressBar and percentageText,
 			// which the loop below writes.
 			yield return StartCoroutine("CheckInternetConnection");
+			// With no connection the check has already shown the failure; nothing is loaded.
+			if (!hasConnection)
+				yield break;
 		}
 
 		// The cached copy is used when this URL is cached at this version; otherwise the bundle is
@@ -367,6 +372,7 @@ public class AssetBundleManager : MonoBehaviour {
 			// For example, 0.05 at 11 s aborts, while 0.2 at 30 s keeps waiting.
 			if(downloadingProgress < 0.1f && Time.realtimeSinceStartup - startDownloadTime > 10.0f)
 			{
+				loader.Dispose();
 				if(SceneManager.GetActiveScene().name == "MainMenu")
 				{
 					if (LevelSelectControler.Instance.downloadingPopup.activeInHierarchy) {
@@ -401,6 +407,7 @@ public class AssetBundleManager : MonoBehaviour {
 
 		if (loader.error != null && hasConnection) 
 		{
+			loader.Dispose();
 			if(SceneManager.GetActiveScene().name == "MainMenu")
 			{
 				if (LevelSelectControler.Instance.downloadingPopup.activeInHierarchy) {
@@ -454,7 +461,7 @@ public class AssetBundleManager : MonoBehaviour {
 				GameplayManager.gameplayManager.ReplayLevel ();
 			}
 			
-			// The request is released only on this success path.
+			// The request is released here on success, and on a stall or an error above.
 			loader.Dispose();
 			loader = null;
 		}
@@ -491,11 +498,14 @@ public class AssetBundleManager : MonoBehaviour {
 
 	/// <summary>
 	/// Fills the cache in the background with the same stall rule, but a stall or an error exits
-	/// without any UI. After success it writes the marker for assetBundleToDownloadIndex, resets
-	/// that index to -1 and unloads the bundle; the download itself stays in the cache.
+	/// without any UI. After success it writes the marker for the assetBundleToDownloadIndex it
+	/// started with, resets that index to -1 and unloads the bundle; the download itself stays in
+	/// the cache.
 	/// </summary>
 	IEnumerator DownloadOnly(int versionToCheck)
 	{
+		// The index of the level asked for, kept: another check may change the shared one meanwhile.
+		int indexToDownload = GlobalVariables.assetBundleToDownloadIndex;
 		downloadingProgress = 0.0f;
 		
 		float startDownloadTime = Time.realtimeSinceStartup;
@@ -510,19 +520,21 @@ public class AssetBundleManager : MonoBehaviour {
 			
 			if(downloadingProgress < 0.1f && Time.realtimeSinceStartup - startDownloadTime > 10.0f)
 			{
+				loaderDownloadOnly.Dispose();
 				yield break;
 			}
 			yield return null;
 		}
 		if (loaderDownloadOnly.error != null) {
+			loaderDownloadOnly.Dispose();
 			yield break;
 		}
 		assetBundleDownloadOnly = loaderDownloadOnly.assetBundle;
 
 
 		
-		PlayerPrefs.SetInt  ("Level" + GlobalVariables.assetBundleToDownloadIndex.ToString() + "Downloaded", versionToCheck);
-		PlayerPrefs.SetInt ("LastDownloadedAssetBundle", GlobalVariables.assetBundleToDownloadIndex);
+		PlayerPrefs.SetInt  ("Level" + indexToDownload.ToString() + "Downloaded", versionToCheck);
+		PlayerPrefs.SetInt ("LastDownloadedAssetBundle", indexToDownload);
 		PlayerPrefs.Save ();
 
 

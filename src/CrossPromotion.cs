@@ -25,7 +25,7 @@ public class CrossPromotion : MonoBehaviour
     int numberOfApplications = 10;
 
     public static string testURL = "https://www.google.com/";
-    public static string assetsPathXML = "http://www.content.example/content/ZenvirixHiddenObjectsV2/AssetbundlesPath.xml";
+    public static string assetsPathXML = "https://www.content.example/content/ZenvirixHiddenObjectsV2/AssetbundlesPath.xml";
 
     public static string xmlURL;
     public static int version;
@@ -69,6 +69,8 @@ public class CrossPromotion : MonoBehaviour
 
         if (!loadingFinished)
         {
+            // The download that ran out of time is dropped, so the data loads once.
+            StopCoroutine("GetCrossPromotionData");
             StartCoroutine("LoadCrossPromotionDataFromCache");
         }
     }
@@ -95,6 +97,12 @@ public class CrossPromotion : MonoBehaviour
             }
         }
 
+        // With no path file there is no address to ask: what is kept, else Resources, serve at once.
+        if (xmlURL == null)
+        {
+            StartCoroutine("LoadCrossPromotionDataFromCache");
+            yield break;
+        }
         StartCoroutine("GetCrossPromotionData");
         StartCoroutine("CheckTime");
     }

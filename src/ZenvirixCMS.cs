@@ -490,10 +490,6 @@ public class ZenvirixCMS : MonoBehaviour
         }
         catch
         {
-            // A failed availability check quits the application, unlike the other calls which only
-            // log.
-            Application.Quit();
-
             Debug.Log("IsInterstitialAvailable:   " + ID);
         }
     }//KRAJ FUNKCIJE
@@ -585,9 +581,8 @@ public class ZenvirixCMS : MonoBehaviour
 			
 		} 
 		catch{
-            // When Android cannot be reached, the double-coins reward is granted directly;
-            // ShowVideoReward with any ID therefore pays the double-coins reward in the editor.
-            VideoRewardStatus("Reward#"+doubleCoinsVideoReward);
+            // When Android cannot be reached, the video asked for counts as not ready: no reward.
+            VideoRewardStatus("NotReady#"+ID);
             Debug.Log("Error Contacting Android!");
         }
 	}//KRAJ FUNKCIJE
