@@ -114,13 +114,15 @@ public class CameraZoom : MonoBehaviour
 
     /// <summary>
     /// Returns true when the screen diagonal is at least 6 inches. For example, 1080x1920 at 400
-    /// dpi is 2.7 x 4.8 inches, about 5.5 inches, so not a tablet. A dpi of 0 makes both ratios
-    /// infinite, so the result is true.
+    /// dpi is 2.7 x 4.8 inches, about 5.5 inches, so not a tablet. A dpi of 0 tells no size, so
+    /// the result is false.
     /// </summary>
     public static bool IsTablet()
     {
         try
         {
+            if (Screen.dpi == 0)
+                return false;
             float width = Screen.width / Screen.dpi;
             float height = Screen.height / Screen.dpi;
 
@@ -266,7 +268,7 @@ public class CameraZoom : MonoBehaviour
             {
                 //inertia, deceleration off smooth things
                 touchDeltaPosition = Vector3.Lerp(touchDeltaPosition, Vector3.zero, 1f * 0.2f);
-				linkedCamera.transform.Translate(-touchDeltaPosition.x * (Time.deltaTime * 1.5f), -touchDeltaPosition.y * (Time.deltaTime * 1.5f), 0f);
+				linkedCamera.transform.Translate(touchDeltaPosition.x * (Time.deltaTime * 1.5f), touchDeltaPosition.y * (Time.deltaTime * 1.5f), 0f);
 
                 float height = linkedCamera.orthographicSize;
                 float width = height * Screen.width / Screen.height;
@@ -314,6 +316,10 @@ public class CameraZoom : MonoBehaviour
             // Find the difference in the distances between each frame.
             if(touchDeltaMag != prevTouchDeltaMag)
                 deltaMagnitudeDiff = prevTouchDeltaMag - touchDeltaMag;
+            // Fingers that rest zoom nothing; the rate is kept only on the frame the first finger
+            // lifts, for the decaying zoom below.
+            else if(touchZero.phase != TouchPhase.Ended)
+                deltaMagnitudeDiff = 0;
             // ... change the orthographic size based on the change in distance between the touches.
             linkedCamera.orthographicSize += deltaMagnitudeDiff * (orthoZoomSpeed * Time.deltaTime);
             

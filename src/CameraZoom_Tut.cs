@@ -88,8 +88,9 @@ public class CameraZoom_Tut : MonoBehaviour
         try{
             float screenWidth;
             float screenHeight;
-            // If Screen.dpi is 0 these divisions give Infinity rather than throwing, so the
-            // diagonal is infinite and the result is true.
+            // A Screen.dpi of 0 tells no size, so the device counts as a phone.
+            if (Screen.dpi == 0)
+                return false;
             screenWidth = Screen.width / Screen.dpi;
             screenHeight = Screen.height / Screen.dpi;
             double screenDiag = Mathf.Sqrt( Mathf.Pow( screenWidth, 2 ) + Mathf.Pow( screenHeight, 2 ) );
@@ -206,14 +207,16 @@ public class CameraZoom_Tut : MonoBehaviour
             float prevMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
             float currentMagnitude = (touchZero.position - touchOne.position).magnitude;
 
-            // A pinch frame with no change in spread keeps the previous value, so the zoom goes on
-            // at the last speed.
+            // A pinch frame with no change in spread zooms nothing, but for the frame the first
+            // finger lifts, which keeps the last speed for the decaying zoom.
             if (prevMagnitude != currentMagnitude)
             {
                 // Positive when the fingers move together (zoom out, larger size), negative when
                 // they spread apart (zoom in).
                 deltaMagnitudeDiff = prevMagnitude - currentMagnitude;
             }
+            else if (touchZero.phase != TouchPhase.Ended)
+                deltaMagnitudeDiff = 0;
             // ±0.15 px dead zone filters out jitter; each direction fires its tutorial step once,
             // with canZoomIn/canZoomOut then cleared.
             if (deltaMagnitudeDiff <= -0.15f && TutorialManager.canZoomIn)

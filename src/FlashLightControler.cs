@@ -31,10 +31,10 @@ public class FlashLightControler : MonoBehaviour
 
 
         //Set correct dimensions of flashlight
-        leftPart.transform.position = new Vector3(-middlePart.GetComponent<SpriteRenderer>().bounds.extents.x - leftPart.GetComponent<SpriteRenderer>().bounds.extents.x, 0f, 0f);
-        rightPart.transform.position = new Vector3(middlePart.GetComponent<SpriteRenderer>().bounds.extents.x + rightPart.GetComponent<SpriteRenderer>().bounds.extents.x, 0f, 0f);
-        bottomPart.transform.position = new Vector3(0f, -middlePart.GetComponent<SpriteRenderer>().bounds.extents.y - bottomPart.GetComponent<SpriteRenderer>().bounds.extents.y, 0f);
-        topPart.transform.position = new Vector3(0f, middlePart.GetComponent<SpriteRenderer>().bounds.extents.y + topPart.GetComponent<SpriteRenderer>().bounds.extents.y, 0f);
+        leftPart.transform.position = middlePart.transform.position + new Vector3(-middlePart.GetComponent<SpriteRenderer>().bounds.extents.x - leftPart.GetComponent<SpriteRenderer>().bounds.extents.x, 0f, 0f);
+        rightPart.transform.position = middlePart.transform.position + new Vector3(middlePart.GetComponent<SpriteRenderer>().bounds.extents.x + rightPart.GetComponent<SpriteRenderer>().bounds.extents.x, 0f, 0f);
+        bottomPart.transform.position = middlePart.transform.position + new Vector3(0f, -middlePart.GetComponent<SpriteRenderer>().bounds.extents.y - bottomPart.GetComponent<SpriteRenderer>().bounds.extents.y, 0f);
+        topPart.transform.position = middlePart.transform.position + new Vector3(0f, middlePart.GetComponent<SpriteRenderer>().bounds.extents.y + topPart.GetComponent<SpriteRenderer>().bounds.extents.y, 0f);
     }
 
     void Update()

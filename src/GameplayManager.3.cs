@@ -428,24 +428,23 @@ public partial class GameplayManager : MonoBehaviour {
 
 				string pointsNumberFormatString=string.Empty;
 				// Points are written with dots as thousands separators. For example, 1,500,000
-				// gives "1.500.000 PTS" and 2,000 gives "2.000 PTS". A value of exactly 1,000
-				// matches no branch, so the string stays empty. Mode 9 shows three times the base
-				// value.
+				// gives "1.500.000 PTS" and 2,500 gives "2.500 PTS". Mode 9 shows three times the
+				// base value.
 				if(gameMode!=9){
-					if(basicPointsValue>1000000){
+					if(basicPointsValue>=1000000){
 						pointsNumberFormatString=pointsNumberFormatString+(basicPointsValue/1000000).ToString()+".";
-						pointsNumberFormatString=pointsNumberFormatString+((basicPointsValue%1000000)/1000).ToString()+".000 PTS";
-					}else if(basicPointsValue>1000){
-						pointsNumberFormatString=pointsNumberFormatString+(basicPointsValue/1000).ToString()+".000 PTS";
+						pointsNumberFormatString=pointsNumberFormatString+((basicPointsValue%1000000)/1000).ToString("000")+"."+(basicPointsValue%1000).ToString("000")+" PTS";
+					}else if(basicPointsValue>=1000){
+						pointsNumberFormatString=pointsNumberFormatString+(basicPointsValue/1000).ToString()+"."+(basicPointsValue%1000).ToString("000")+" PTS";
 					}else if(basicPointsValue<1000){
 						pointsNumberFormatString=pointsNumberFormatString+basicPointsValue.ToString()+" PTS";
 					}
 				}else{
-					if((basicPointsValue*3)>1000000){
+					if((basicPointsValue*3)>=1000000){
 						pointsNumberFormatString=pointsNumberFormatString+((basicPointsValue*3)/1000000).ToString()+".";
-						pointsNumberFormatString=pointsNumberFormatString+(((basicPointsValue*3)%1000000)/1000).ToString()+".000 PTS";
-					}else if((basicPointsValue*3)>1000){
-						pointsNumberFormatString=pointsNumberFormatString+((basicPointsValue*3)/1000).ToString()+".000 PTS";
+						pointsNumberFormatString=pointsNumberFormatString+(((basicPointsValue*3)%1000000)/1000).ToString("000")+"."+((basicPointsValue*3)%1000).ToString("000")+" PTS";
+					}else if((basicPointsValue*3)>=1000){
+						pointsNumberFormatString=pointsNumberFormatString+((basicPointsValue*3)/1000).ToString()+"."+((basicPointsValue*3)%1000).ToString("000")+" PTS";
 					}else if((basicPointsValue*3)<1000){
 						pointsNumberFormatString=pointsNumberFormatString+(basicPointsValue*3).ToString()+" PTS";
 					}
@@ -463,7 +462,7 @@ public partial class GameplayManager : MonoBehaviour {
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitRightDown",0,0f);
 					}else if ((-4>=position.x && position.y>=0) || (0>=position.x && position.y>=4.17f)){
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftUp",0,0f);
-					}else if((-4<=position.x && position.y<=0) || (0>=position.x && position.y<=-4.17f)){
+					}else if((-4>=position.x && position.y<=0) || (0>=position.x && position.y<=-4.17f)){
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftDown",0,0f);
 					}else{
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHit",0,0f);
@@ -476,7 +475,7 @@ public partial class GameplayManager : MonoBehaviour {
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitRightDown",0,0f);
 					}else if ((Input.mousePosition.x<Screen.width*0.3f && Input.mousePosition.y>Screen.height/2) || (Input.mousePosition.x<Screen.width/2 && Input.mousePosition.y>Screen.height*0.7f)){
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftUp",0,0f);
-					}else if((Input.mousePosition.x<Screen.width*0.7f && Input.mousePosition.y<Screen.height/2) || (Input.mousePosition.x<Screen.width/2 && Input.mousePosition.y<Screen.height*0.3f)){
+					}else if((Input.mousePosition.x<Screen.width*0.3f && Input.mousePosition.y<Screen.height/2) || (Input.mousePosition.x<Screen.width/2 && Input.mousePosition.y<Screen.height*0.3f)){
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHitLeftDown",0,0f);
 					}else{
 						LevelControler.Instance.hitGraphicsPool[i].transform.GetChild(0).GetComponent<Animator>().Play("ObjectCorrectHit",0,0f);

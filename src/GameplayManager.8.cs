@@ -32,14 +32,14 @@ public partial class GameplayManager : MonoBehaviour {
 	public void SoundOnOff(){
 		
 		// The switches are ints, 1 for on and 0 for off, so they can be stored with
-		// PlayerPrefs.SetInt. The click is requested only on the turn-on branch, and before
-		// soundOn becomes 1.
+		// PlayerPrefs.SetInt. The click is requested only on the turn-on branch, once soundOn is
+		// 1, as Play_ButtonClick plays nothing before.
 		if (SoundManager.soundOn == 1) {
 			SoundManager.soundOn = 0;
 			LevelControler.Instance.soundOffIcon.SetActive (true);
 		} else {
-			SoundManager.Instance.Play_ButtonClick ();
 			SoundManager.soundOn = 1;
+			SoundManager.Instance.Play_ButtonClick ();
 			LevelControler.Instance.soundOffIcon.SetActive (false);
 		}
 		// Saving at once writes the choice to disk, so it survives a restart even if the app is

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class ObjectProperties : MonoBehaviour {
 
@@ -20,9 +21,9 @@ public class ObjectProperties : MonoBehaviour {
 		translation = LanguageManager.Instance.words [translationIndex];
 		if (GlobalVariables.gameMode == 4) {
 			anagram = MakeAnagram (translation);
-			// Reshuffles until the anagram differs from the word. A word whose letters are all the
-			// same, such as a single letter, makes this loop forever.
-			while (anagram.Equals (translation)) {
+			// Reshuffles until the anagram differs from the word, while a word of it has two
+			// different letters to swap; one with no other order, such as a single letter, stays.
+			while (anagram.Equals (translation) && translation.Split (' ').Any (word => word.Distinct ().Count () > 1)) {
 				anagram = MakeAnagram (translation);
 			}
 		}

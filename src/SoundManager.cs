@@ -96,8 +96,9 @@ public class SoundManager : MonoBehaviour
 			soundOn = 0;
 		} else 
 		{
-			Instance.Play_ButtonClick();
+			// Set first: Play_ButtonClick plays nothing while soundOn is 0.
 			soundOn = 1;
+			Instance.Play_ButtonClick();
 		}
 
 		PlayerPrefs.SetInt("SoundOn", soundOn);

@@ -274,6 +274,9 @@ public class StoryManager : MonoBehaviour
             currentStoryLineType = "Choices";
             //Construct a story line object that holds the question that is displayed to the user
             Line questionLine = new Line(xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["actor"].Value, xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["emotion"].Value, xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).InnerText);
+            //The question's action, when it has one, as a story line's is read
+            if (xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["action"] != null)
+                questionLine.action = xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["action"].Value;
             //Select the xml nodes that holds the answer values
             XmlNodeList answerNodes = xml.SelectNodes("xml/storyItem").Item(storyItemIndex).SelectNodes("answer");
             //Create a list of answer objects that are then index and used to lead the the next "interaction" inside the stroy item

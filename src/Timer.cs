@@ -26,12 +26,18 @@ public class Timer : MonoBehaviour {
 		seconds += sec;
 		if (seconds >= 60f) {
 			minutes += Mathf.Floor(seconds / 60f);
-			// Carries whole minutes: 50 s plus 20 s gives one more minute and 10 s. A total of
-			// zero or less clears the clock.
+			// Carries whole minutes: 50 s plus 20 s gives one more minute and 10 s.
 			seconds = seconds % 60;
 		} else if (seconds <= 0) {
-			minutes = 0f;
-			seconds = 0f;
+			// Borrows whole minutes: 1 min 10 s less 20 s gives 50 s. A total below zero clears
+			// the clock.
+			float borrowed = Mathf.Floor(seconds / 60f);
+			minutes += borrowed;
+			seconds -= borrowed * 60f;
+			if (minutes < 0f) {
+				minutes = 0f;
+				seconds = 0f;
+			}
 		}
 	}
 

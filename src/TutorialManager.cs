@@ -971,17 +971,16 @@ public class TutorialManager : MonoBehaviour {
 				SetObjectPositionToCanvasPosition(hitGraphicsPool[index], position);
 				hitGraphicsPool [index].transform.Find ("AnimationHolder/PointsTextHolder/XText").GetComponent<Text>().text = "X 1";
 				string score = string.Empty;
-				// Formats points with dots as thousand separators. Example: 2,345,678 gives
-				// "2.345.000 PTS", since the lowest three digits are always written as zeros.
-				// Exactly 1000 matches no branch and leaves the text empty.
-				if (basicPointsValue > 1000000) 
+				// Formats points with dots as thousand separators. Example: 2,045,678 gives
+				// "2.045.678 PTS".
+				if (basicPointsValue >= 1000000) 
 				{
 					score += (basicPointsValue / 1000000).ToString() + ".";
-					score += (basicPointsValue % 1000000 / 1000).ToString() + ".000 PTS";
+					score += (basicPointsValue % 1000000 / 1000).ToString("000") + "." + (basicPointsValue % 1000).ToString("000") + " PTS";
 				}
-				else if (basicPointsValue > 1000) 
+				else if (basicPointsValue >= 1000) 
 				{
-					score += (basicPointsValue / 1000).ToString() + ".000 PTS";
+					score += (basicPointsValue / 1000).ToString() + "." + (basicPointsValue % 1000).ToString("000") + " PTS";
 				}
 				else if (basicPointsValue < 1000) 
 				{
@@ -1002,7 +1001,7 @@ public class TutorialManager : MonoBehaviour {
 				{
 					hitGraphicsPool [index].transform.GetChild(0).GetComponent <Animator>().Play ("ObjectCorrectHitLeftUp", 0, 0);
 				}
-				else if (-4f <= position.x && position.y <= 0f || 0f >= position.x && position.y <= -4.17f)
+				else if (-4f >= position.x && position.y <= 0f || 0f >= position.x && position.y <= -4.17f)
 				{
 					hitGraphicsPool [index].transform.GetChild(0).GetComponent <Animator>().Play ("ObjectCorrectHitLeftDown", 0, 0);
 				}
@@ -1277,7 +1276,7 @@ public class TutorialManager : MonoBehaviour {
 	private void CopyToGameplayManager()
 	{
 		GameplayManager.gameplayManager.enabled = true;
-		isMovingZoomedImage = GameplayManager.gameplayManager.isMovingZoomedImage;
+		GameplayManager.gameplayManager.isMovingZoomedImage = isMovingZoomedImage;
 		GameplayManager.gameplayManager.isZooming = isZooming;
 		GameplayManager.gameplayManager.isZoomedIn = isZoomedIn;
         if (gameMode == 5)
