@@ -207,7 +207,7 @@ public class CameraZoom_Tut : MonoBehaviour
             float prevMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
             float currentMagnitude = (touchZero.position - touchOne.position).magnitude;
 
-            // A pinch frame with no change in spread zooms nothing, but for the frame the first
+            // A pinch frame with no change in spread zooms nothing, except the frame the first
             // finger lifts, which keeps the last speed for the decaying zoom.
             if (prevMagnitude != currentMagnitude)
             {

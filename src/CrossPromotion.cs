@@ -97,7 +97,7 @@ public class CrossPromotion : MonoBehaviour
             }
         }
 
-        // With no path file there is no address to ask: what is kept, else Resources, serve at once.
+        // With no path file there is no address to ask, so the kept copy, else Resources, loads at once.
         if (xmlURL == null)
         {
             StartCoroutine("LoadCrossPromotionDataFromCache");

@@ -274,7 +274,7 @@ public class StoryManager : MonoBehaviour
             currentStoryLineType = "Choices";
             //Construct a story line object that holds the question that is displayed to the user
             Line questionLine = new Line(xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["actor"].Value, xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["emotion"].Value, xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).InnerText);
-            //The question's action, when it has one, as a story line's is read
+            //Read the question's action when it has one, as for the story lines
             if (xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["action"] != null)
                 questionLine.action = xml.SelectNodes("xml/storyItem").Item(storyItemIndex).ChildNodes.Item(0).Attributes["action"].Value;
             //Select the xml nodes that holds the answer values
