@@ -401,7 +401,7 @@ public class CameraZoom : MonoBehaviour
     }
 
     //This is for zooming using keyboard arrow keys
-    void CheckForMultiTouch() {
+    void ZoomWithArrowKeys() {
         if (Input.GetKey(KeyCode.UpArrow) && linkedCamera.orthographicSize <= maxCameraSize && linkedCamera.orthographicSize > minCameraSize){
                 linkedCamera.orthographicSize -= 0.1f;
 				if(linkedCamera.orthographicSize < minCameraSize) {

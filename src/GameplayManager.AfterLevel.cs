@@ -122,24 +122,24 @@ public partial class GameplayManager : MonoBehaviour {
 
         // Index of the first world whose first level is still locked, or -1 when every world is
         // open.
-        int lastLockedWorldIndex = -1;
+        int firstLockedWorldIndex = -1;
 
         // Stops at the first locked world, so one purchase can open at most one world.
         for (int x = 0; x < GlobalVariables.levelStars.Length; x++)
         {
             if (GlobalVariables.levelStars[x][0] == -1)
             {
-                lastLockedWorldIndex = x;
+                firstLockedWorldIndex = x;
                 break;
             }
         }
         // The new total is compared against that world's requirement. For example, if world 3
         // needs 40 stars and the total rises from 39 to 40, world 3 opens.
-        if (lastLockedWorldIndex != -1 && GlobalVariables.totalPlayerStars >= GlobalVariables.worldRequirements[lastLockedWorldIndex])
+        if (firstLockedWorldIndex != -1 && GlobalVariables.totalPlayerStars >= GlobalVariables.worldRequirements[firstLockedWorldIndex])
         {
-            GlobalVariables.levelStars[lastLockedWorldIndex][0] = 0;
+            GlobalVariables.levelStars[firstLockedWorldIndex][0] = 0;
             // Example: world 3 gives "3_1#0_1".
-            GlobalVariables.worldLevelUnlock = lastLockedWorldIndex.ToString() + "_1#0_1";
+            GlobalVariables.worldLevelUnlock = firstLockedWorldIndex.ToString() + "_1#0_1";
         }
 
         // With no earlier stars there is no previous threshold to subtract, so this branch fills
@@ -390,7 +390,7 @@ public partial class GameplayManager : MonoBehaviour {
     /// Only starts a rewarded video; nothing in this method changes the coin count.
     /// </summary>
     public void DoubleCoinsButtonClicked() {
-        ZenvirixCMS.Instance.ShowVideoReward(int.Parse("9"));
+        ZenvirixCMS.Instance.ShowVideoReward(int.Parse(ZenvirixCMS.doubleCoinsVideoReward));
     }
 
     /// <summary>
@@ -398,7 +398,7 @@ public partial class GameplayManager : MonoBehaviour {
     /// from the canvas centre. The branch depends on the gameMode field of this class, not
     /// GlobalVariables.gameMode.
     /// </summary>
-    public void SetObjectPositionToCanvasPosition(GameObject obj, Vector3 worldPosition) {
+    public void SetObjectPositionToCanvasPosition(GameObject uiElement, Vector3 worldPosition) {
         // Looks up the canvas by the name "Canvas" on every call, so the scene needs exactly that
         // object name.
         RectTransform CanvasRect = GameObject.Find("Canvas").GetComponent<RectTransform>();
@@ -408,16 +408,16 @@ public partial class GameplayManager : MonoBehaviour {
         Vector2 WorldObject_ScreenPosition;
         // Default mapping: viewport × canvas size − half canvas size. Example: on a 1080×1920
         // canvas, viewport (0.75, 0.5) gives (270, 0).
-        if (gameMode != 7 && gameMode != 6)
+        if (gameMode != (int)GameMode.FINDDIFFS && gameMode != (int)GameMode.SCENEPARTS)
         {
             WorldObject_ScreenPosition = new Vector2(ViewportPosition.x * CanvasRect.sizeDelta.x - CanvasRect.sizeDelta.x * 0.5f, ViewportPosition.y * CanvasRect.sizeDelta.y - CanvasRect.sizeDelta.y * 0.5f);
         }
-        else if(gameMode == 6)
+        else if(gameMode == (int)GameMode.SCENEPARTS)
         {
             // In mode 6 only the miss marker is given a world position. Every other object is
             // given a screen position, which is turned into a world point and then into a viewport
             // point.
-            if (obj.name == "ObjectMissHolder")
+            if (uiElement.name == "ObjectMissHolder")
             {
                 WorldObject_ScreenPosition = new Vector2(ViewportPosition.x * CanvasRect.sizeDelta.x - CanvasRect.sizeDelta.x * 0.5f, ViewportPosition.y * CanvasRect.sizeDelta.y - CanvasRect.sizeDelta.y * 0.5f);
             }
@@ -437,7 +437,7 @@ public partial class GameplayManager : MonoBehaviour {
             WorldObject_ScreenPosition = new Vector2(ViewportPosition.x/2 * CanvasRect.sizeDelta.x - CanvasRect.sizeDelta.x * 0.5f, ViewportPosition.y * CanvasRect.sizeDelta.y - CanvasRect.sizeDelta.y * 0.5f);
         }
         //now you can set the position of the ui element
-        obj.GetComponent<RectTransform>().anchoredPosition = WorldObject_ScreenPosition;
+        uiElement.GetComponent<RectTransform>().anchoredPosition = WorldObject_ScreenPosition;
     }
 
     /// <summary>
@@ -451,7 +451,7 @@ public partial class GameplayManager : MonoBehaviour {
         // it later.
         difficultiesByLevels = PlayerPrefs.GetString("Difficulties_World" + GlobalVariables.selectedWorld).Split(',');
         int difficultyIndex = int.Parse(difficultiesByLevels[GlobalVariables.selectedLevel]);
-        if (gameMode != 7)
+        if (gameMode != (int)GameMode.FINDDIFFS)
         {
             return GlobalVariables.hiddenObjectsByDifficulty[difficultyIndex];
         }
@@ -480,8 +480,7 @@ public partial class GameplayManager : MonoBehaviour {
     public int GetDifficultyIndex()
     {
         difficultiesByLevels = PlayerPrefs.GetString("Difficulties_World" + GlobalVariables.selectedWorld).Split(',');
-        int difficultyIndex = int.Parse(difficultiesByLevels[GlobalVariables.selectedLevel]);
-        return difficultyIndex;
+        return int.Parse(difficultiesByLevels[GlobalVariables.selectedLevel]);
     }
 
     /// <summary>
@@ -498,8 +497,7 @@ public partial class GameplayManager : MonoBehaviour {
             difficulty++;
             difficultiesByLevels[GlobalVariables.selectedLevel] = difficulty.ToString();
             // Example: "0,2,1" on level 0 becomes "1,2,1". No PlayerPrefs.Save call follows here.
-            string wholeDifficulties = string.Join(",", difficultiesByLevels);
-            PlayerPrefs.SetString("Difficulties_World" + GlobalVariables.selectedWorld.ToString(), wholeDifficulties);
+            PlayerPrefs.SetString("Difficulties_World" + GlobalVariables.selectedWorld.ToString(), string.Join(",", difficultiesByLevels));
         }
     }
 
@@ -632,7 +630,7 @@ public partial class GameplayManager : MonoBehaviour {
                 GlobalVariables.selectedLevel = 0;
             }
         }
-        while (GlobalVariables.levelTypes[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == 10 && GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] != 0);
+        while (GlobalVariables.levelTypes[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] == (int)GameMode.STORY && GlobalVariables.levelStars[GlobalVariables.selectedWorld][GlobalVariables.selectedLevel] != 0);
 
         // Clears the unlock marker that FillStar may have set, so it does not carry into the next
         // level.

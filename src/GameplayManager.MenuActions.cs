@@ -73,7 +73,7 @@ public partial class GameplayManager : MonoBehaviour {
 		// The video reward availability query is skipped when the isAmazon flag is set. The click
 		// sound is requested in both cases.
 		if (!GlobalVariables.isAmazon) {
-			ZenvirixCMS.Instance.IsVideoRewardAvailable (int.Parse ("6"));
+			ZenvirixCMS.Instance.IsVideoRewardAvailable (int.Parse (ZenvirixCMS.coinsVideoReward));
 		}
 		SoundManager.Instance.Play_ButtonClick ();
 	}
@@ -93,7 +93,7 @@ public partial class GameplayManager : MonoBehaviour {
 		GlobalVariables.totalPlayerStars = 0;
 		for (int i = 0; i < GlobalVariables.levelStars.Length; i++) {
 			for (int j = 0; j < GlobalVariables.levelStars [i].Count; j++) {
-				if (GlobalVariables.levelStars [i] [j] > 0 && GlobalVariables.levelTypes[i][j] != 10) {
+				if (GlobalVariables.levelStars [i] [j] > 0 && GlobalVariables.levelTypes[i][j] != (int)GameMode.STORY) {
 					GlobalVariables.totalPlayerStars += GlobalVariables.levelStars [i] [j];
 				}
 			}
@@ -169,7 +169,7 @@ public partial class GameplayManager : MonoBehaviour {
 		LevelControler.Instance.minusCoinsHolder.SetActive (true);
 		// In gameMode 4 the popup shows half of hintCost using integer division. For example, a
 		// hintCost of 25 shows -12.
-		if (gameMode != 4) {
+		if (gameMode != (int)GameMode.ANAGRAM) {
 			LevelControler.Instance.minusCoinsHolder.GetComponent<PlusMinusHolderInterface> ().SetPlusMinusText ("-" + GlobalVariables.hintCost.ToString ());
 		} else {
 			LevelControler.Instance.minusCoinsHolder.GetComponent<PlusMinusHolderInterface> ().SetPlusMinusText ("-" + (GlobalVariables.hintCost/2).ToString ());

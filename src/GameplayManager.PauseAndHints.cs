@@ -95,7 +95,6 @@ public partial class GameplayManager : MonoBehaviour
 			clicksTimeoutCounter = 0;
 			LevelControler.Instance.continueButtonHolder.SetActive (false);
 			menuManager.ShowPopUpMenu (LevelControler.Instance.pausePanel);
-			float counter = pauseCounterTime;
 			LevelControler.Instance.pauseButtonsHolder.SetActive (false);
 			// Invoke looks the method up by name, so renaming ShowForcePauseInterstitial silently
 			// stops the interstitial.
@@ -132,7 +131,7 @@ public partial class GameplayManager : MonoBehaviour
 		{
 			// Mode 4 (anagrams) is priced at half the hint cost, so it is excluded here and
 			// handled in the next branch.
-			if (GlobalVariables.coins >= GlobalVariables.hintCost && gameMode != 4)
+			if (GlobalVariables.coins >= GlobalVariables.hintCost && gameMode != (int)GameMode.ANAGRAM)
 			{
 				// A hint marker that is still playing HintActive blocks a new purchase, so
 				// repeated taps are not charged twice.
@@ -150,7 +149,7 @@ public partial class GameplayManager : MonoBehaviour
 					}
 				}
 			}
-			else if (GlobalVariables.coins >= GlobalVariables.hintCost / 2 && gameMode == 4)
+			else if (GlobalVariables.coins >= GlobalVariables.hintCost / 2 && gameMode == (int)GameMode.ANAGRAM)
 			{
 				// An index of -1 means no object has been picked for hinting yet; the choice is
 				// kept until reset so repeated hints target the same object.
@@ -296,7 +295,7 @@ public partial class GameplayManager : MonoBehaviour
 		{
 			// Modes 8 (mosaic) and 9 (memory cards) hand the hint to their own managers below; all
 			// other modes mark a hidden object.
-			if (gameMode != 8 && gameMode != 9)
+			if (gameMode != (int)GameMode.MOSAIC && gameMode != (int)GameMode.MEMORY)
 			{
 				// A random marker child is activated and moved to first sibling, so GetChild(0)
 				// below is always the chosen marker while the rest are hidden.
@@ -304,7 +303,7 @@ public partial class GameplayManager : MonoBehaviour
 				LevelControler.Instance.hintHolder.transform.GetChild (randomHintIndex).gameObject.SetActive (true);
 				LevelControler.Instance.hintHolder.transform.GetChild (randomHintIndex).SetAsFirstSibling ();
 
-				if (gameMode == 7)
+				if (gameMode == (int)GameMode.FINDDIFFS)
 				{
 					// Mode 7 uses the same index on the second holder, so it needs at least as
 					// many children as hintHolder.
@@ -314,7 +313,7 @@ public partial class GameplayManager : MonoBehaviour
 				for (int i = 1; i < LevelControler.Instance.hintHolder.transform.childCount; i++)
 				{
 					LevelControler.Instance.hintHolder.transform.GetChild (i).gameObject.SetActive (false);
-					if (gameMode == 7)
+					if (gameMode == (int)GameMode.FINDDIFFS)
 					{
 						LevelControler.Instance.findTheDifferenceHintHolder.transform.GetChild (i).gameObject.SetActive (false);
 					}
@@ -324,7 +323,7 @@ public partial class GameplayManager : MonoBehaviour
 					hintedObjectIndex = UnityEngine.Random.Range (0, currentHiddenObjects.Count);
 					hintedGameObject = currentHiddenObjects[hintedObjectIndex];
 				}
-				if (gameMode == 5)
+				if (gameMode == (int)GameMode.FLASHLIGHT)
 				{
 					// In flashlight mode the light is also sent to the hinted object so the player
 					// can see it.
@@ -335,7 +334,7 @@ public partial class GameplayManager : MonoBehaviour
 
 				// Coins are deducted and saved to PlayerPrefs immediately, so a purchase survives
 				// even if the round is quit.
-				if (gameMode != 4)
+				if (gameMode != (int)GameMode.ANAGRAM)
 				{
 					GlobalVariables.coins -= GlobalVariables.hintCost;
 				}
@@ -347,20 +346,20 @@ public partial class GameplayManager : MonoBehaviour
 				PlayerPrefs.SetInt ("Coins", GlobalVariables.coins);
 				PlayerPrefs.Save ();
 
-				if (gameMode != 4)
+				if (gameMode != (int)GameMode.ANAGRAM)
 				{
 					// Anagram mode skips this placement; it positions the marker only once the
 					// translation is already shown.
 					SetObjectPositionToCanvasPosition (LevelControler.Instance.hintHolder, currentHiddenObjects[hintedObjectIndex].transform.FindChild ("AnimationHolder" + "/" + "Pivot").transform.position);
 				}
-				if (gameMode == 7)
+				if (gameMode == (int)GameMode.FINDDIFFS)
 				{
 					// The second picture's marker is placed at the same pivot shifted right by
 					// halfScreenWidth.
 					SetObjectPositionToCanvasPosition (LevelControler.Instance.findTheDifferenceHintHolder, currentHiddenObjects[hintedObjectIndex].transform.FindChild ("AnimationHolder" + "/" + "Pivot").transform.position + new Vector3 (halfScreenWidth, 0, 0));
 					LevelControler.Instance.findTheDifferenceHintHolder.transform.GetChild (0).GetComponent<Animator> ().Play ("HintActive", 0, 0.0f);
 				}
-				if (gameMode != 4)
+				if (gameMode != (int)GameMode.ANAGRAM)
 				{
 					LevelControler.Instance.hintHolder.transform.GetChild (0).GetComponent<Animator> ().Play ("HintActive", 0, 0.0f);
 				}
@@ -388,7 +387,7 @@ public partial class GameplayManager : MonoBehaviour
 				StartCoroutine ("PLayHintButtonAnimation");
 				SoundManager.Instance.Play_HintClicked ();
 			}
-			else if (gameMode == 8)
+			else if (gameMode == (int)GameMode.MOSAIC)
 			{
 				// Coins are charged only while the mosaic game is running and not all pieces are
 				// already placed.
@@ -405,7 +404,7 @@ public partial class GameplayManager : MonoBehaviour
 					LevelControler.Instance.mosaicGamePanelHolder.GetComponent<MosaicGameManager> ().ShowHint ();
 				}
 			}
-			else if (gameMode == 9)
+			else if (gameMode == (int)GameMode.MEMORY)
 			{
 				// While the minus-coins animation is showing, further hints are ignored, so fast
 				// taps cannot charge twice.
@@ -430,14 +429,14 @@ public partial class GameplayManager : MonoBehaviour
 		else
 		{
 			// GAME HINT AMAZON---->
-			if (gameMode != 8 && gameMode != 9)
+			if (gameMode != (int)GameMode.MOSAIC && gameMode != (int)GameMode.MEMORY)
 			{
 				if (hintedObjectIndex == -1)
 				{
 					hintedObjectIndex = UnityEngine.Random.Range (0, currentHiddenObjects.Count);
 					hintedGameObject = currentHiddenObjects[hintedObjectIndex];
 				}
-				if (gameMode == 5)
+				if (gameMode == (int)GameMode.FLASHLIGHT)
 				{
 					flashLightHolder.transform.GetChild (0).GetComponent<FlashLightControler> ().hintObjectPosition = currentHiddenObjects[hintedObjectIndex].transform.position;
 					flashLightHolder.transform.GetChild (0).GetComponent<FlashLightControler> ().GoToHintObject ();
@@ -449,16 +448,16 @@ public partial class GameplayManager : MonoBehaviour
 				LevelControler.Instance.hintButtonAnimator.transform.Find ("HintButton").GetComponent<Button> ().enabled = false;
 				StopCoroutine ("PLayHintButtonAnimation");
 
-				if (gameMode != 4)
+				if (gameMode != (int)GameMode.ANAGRAM)
 				{
 					SetObjectPositionToCanvasPosition (LevelControler.Instance.hintHolder, currentHiddenObjects[hintedObjectIndex].transform.FindChild ("AnimationHolder" + "/" + "Pivot").transform.position);
 				}
-				if (gameMode == 7)
+				if (gameMode == (int)GameMode.FINDDIFFS)
 				{
 					SetObjectPositionToCanvasPosition (LevelControler.Instance.findTheDifferenceHintHolder, currentHiddenObjects[hintedObjectIndex].transform.FindChild ("AnimationHolder" + "/" + "Pivot").transform.position + new Vector3 (halfScreenWidth, 0, 0));
 					LevelControler.Instance.findTheDifferenceHintHolder.transform.GetChild (0).GetComponent<Animator> ().Play ("HintActive", 0, 0.0f);
 				}
-				if (gameMode != 4)
+				if (gameMode != (int)GameMode.ANAGRAM)
 				{
 					LevelControler.Instance.hintHolder.transform.GetChild (0).GetComponent<Animator> ().Play ("HintActive", 0, 0.0f);
 				}
@@ -484,7 +483,7 @@ public partial class GameplayManager : MonoBehaviour
 				LevelControler.Instance.hintButtonIcon.color = new Color (1, 1, 1, 0.33f);
 				SoundManager.Instance.Play_HintClicked ();
 			}
-			else if (gameMode == 8)
+			else if (gameMode == (int)GameMode.MOSAIC)
 			{
 				if (MosaicGameManager.gameStarted && !LevelControler.Instance.mosaicGamePanelHolder.GetComponent<MosaicGameManager> ().CheckIfAllElementsAreSet ())
 				{
@@ -498,7 +497,7 @@ public partial class GameplayManager : MonoBehaviour
 					LevelControler.Instance.mosaicGamePanelHolder.GetComponent<MosaicGameManager> ().ShowHint ();
 				}
 			}
-			else if (gameMode == 9)
+			else if (gameMode == (int)GameMode.MEMORY)
 			{
 				if (!LevelControler.Instance.minusCoinsHolder.activeInHierarchy)
 				{

@@ -11,18 +11,18 @@ using System.Linq;
 public partial class GameplayManager : MonoBehaviour {
 
 	/// <summary>
-	/// Finds the smallest whole height a at which width/height times a rounds to a whole number at
-	/// two decimals. For 1920x1080, i is about 1.7778, and a = 9 gives 16.00, so the result is (16,
+	/// Finds the smallest whole height at which width/height times height rounds to a whole number at
+	/// two decimals. For 1920x1080, ratio is about 1.7778, and height = 9 gives 16.00, so the result is (16,
 	/// 9). A ratio that never lands on a whole number keeps the loop running.
 	/// </summary>
 	public static Vector2 GetAspectRatio(int x, int y) {
-		float i = (float)x / (float)y;
+		float ratio = (float)x / y;
 
-		int a = 0;
+		int height = 0;
 		do {
-			a++;
-		} while(Math.Round(i * a, 2) != Mathf.RoundToInt(i * a));
-		return new Vector2((float)Math.Round(i * a, 2), (float)a);
+			height++;
+		} while(Math.Round(ratio * height, 2) != Mathf.RoundToInt(ratio * height));
+		return new Vector2((float)Math.Round(ratio * height, 2), height);
 	}
 
 	/// <summary>
@@ -42,7 +42,7 @@ public partial class GameplayManager : MonoBehaviour {
 	}
 
 	void StartGame(){
-		if(gameMode!=8){
+		if(gameMode!=(int)GameMode.MOSAIC){
 			if(tutorialObject!=null){
 				tutorialObject.GetComponent<TutorialManager>().ShowTutorial();
 			}
@@ -53,7 +53,7 @@ public partial class GameplayManager : MonoBehaviour {
 				gamePaused=false;
 				gameStarted=true;
 			}
-			if(!GlobalVariables.isAmazon && gameMode!=10){
+			if(!GlobalVariables.isAmazon && gameMode!=(int)GameMode.STORY){
 				//play the hint button  animation
 				StartCoroutine("PLayHintButtonAnimation");
 			}
@@ -61,12 +61,12 @@ public partial class GameplayManager : MonoBehaviour {
 			// Backdates the bonus timer by more than bonusTime, so the first hit already falls
 			// outside the bonus window and scores base points.
 			bonusTimerStartTime=Time.time-bonusTime-2;
-			if(GlobalVariables.isAmazon && gameMode!=10){
+			if(GlobalVariables.isAmazon && gameMode!=(int)GameMode.STORY){
 				//play the hint button  animation
 				StartCoroutine("PLayHintButtonAnimation");
 			}
 		}
-		if(gameMode==8){
+		if(gameMode==(int)GameMode.MOSAIC){
 			score=0;
 			currentBonusPointsMultiplier=1;
 			if(tutorialObject==null){
@@ -103,7 +103,7 @@ public partial class GameplayManager : MonoBehaviour {
 	/// </summary>
 	Transform RaycastFunction2D(Vector3 pos, Camera cam){
 		RaycastHit2D[] hits;
-		if(gameMode!=6){
+		if(gameMode!=(int)GameMode.SCENEPARTS){
 			hits = Physics2D.RaycastAll(cam.ScreenToWorldPoint(pos), Vector2.zero );
 		}else{
 			hits = Physics2D.RaycastAll(pos, Vector2.zero );
@@ -128,7 +128,7 @@ public partial class GameplayManager : MonoBehaviour {
 	void Update () {
 
 		//outside game scene
-		if(gameMode!=8 && gameMode!=9 && gameMode!=10){
+		if(gameMode!=(int)GameMode.MOSAIC && gameMode!=(int)GameMode.MEMORY && gameMode!=(int)GameMode.STORY){
 			if(Input.GetMouseButtonDown(0)){
 				if(gameStarted && !gamePaused && EventSystem.current.currentSelectedGameObject==null){
 					//if  the user clicked in the middle of the screen on the game board
@@ -147,7 +147,7 @@ public partial class GameplayManager : MonoBehaviour {
 				if(isTap && gameStarted && !gamePaused && EventSystem.current.currentSelectedGameObject==null && !isZooming){
 					//if  the user clicked in the middle of the screen on the game board
 					Transform result;
-					if(gameMode!=7){
+					if(gameMode!=(int)GameMode.FINDDIFFS){
 						//not find the difference mode
 						//then i can raycast normal
 						result = RaycastFunction2D(Input.mousePosition, Camera.main);
@@ -168,7 +168,7 @@ public partial class GameplayManager : MonoBehaviour {
 					//check to see if  the hit object is one of the hidden objects
 					if(result != null && currentHiddenObjects.Contains(result.transform.parent.parent.GetComponent<ObjectProperties>())){
 						//user hit hidden object
-						if(gameMode!=5){
+						if(gameMode!=(int)GameMode.FLASHLIGHT){
 							ElementHitFunction(result);
 						}else{
 							//tha game mode is flashlight
@@ -284,7 +284,7 @@ public partial class GameplayManager : MonoBehaviour {
 		}
 
 		//check hinted element to see if it was the one hit
-		if(hintedObjectIndex!=-1 && hintedObjectIndex == index && gameMode!=4){
+		if(hintedObjectIndex!=-1 && hintedObjectIndex == index && gameMode!=(int)GameMode.ANAGRAM){
 			//reset the hinted bonus
 			hintedObjectIndex=-1;
 			// Moves the hint marker off-screen and resets its animation once the hinted object has
@@ -295,7 +295,7 @@ public partial class GameplayManager : MonoBehaviour {
 
 		if(remainingHiddenObjectsList.Count>0){
 			//enable next element in line to be hitable
-			if(gameMode!=6){
+			if(gameMode!=(int)GameMode.SCENEPARTS){
 				//if nor challenge mode
 				remainingHiddenObjectsList[0].transform.FindChild("AnimationHolder/ObjectSprite").GetComponent<Collider2D>().enabled=true;
 			}else{
@@ -326,12 +326,12 @@ public partial class GameplayManager : MonoBehaviour {
 
 		//call the anumatyion for the specific object
 		//make tap animation only for the modes where an object is tapped
-		if(gameMode!=7){
+		if(gameMode!=(int)GameMode.FINDDIFFS){
 			colliderHit.transform.parent.GetComponent<Animator>().Play("ObjectClicked",0,0f);
 		}
 
 		//update number of characters on find the difference level
-		if(gameMode==7){
+		if(gameMode==(int)GameMode.FINDDIFFS){
 			// Shows found out of total. For example, 10 total with 7 still listed shows "3 / 10".
 			LevelControler.Instance.findTheDifferenceText.text=(hiddenObjectsNumber-currentHiddenObjects.Count).ToString()+" / "+hiddenObjectsNumber.ToString();
 		}
@@ -400,7 +400,7 @@ public partial class GameplayManager : MonoBehaviour {
 			if(!LevelControler.Instance.hitGraphicsPool[i].activeInHierarchy){
 				//activate minigame
 				LevelControler.Instance.hitGraphicsPool[i].SetActive(true);
-				if(gameMode!=7){
+				if(gameMode!=(int)GameMode.FINDDIFFS){
 					//for all modes other than find the difference mode change the object appearance in the scene
 					//add animation to the current object in the scene
 					SetObjectPositionToCanvasPosition(LevelControler.Instance.hitGraphicsPool[i],position);
@@ -418,7 +418,7 @@ public partial class GameplayManager : MonoBehaviour {
 				}
 
 
-				if(gameMode!=9){
+				if(gameMode!=(int)GameMode.MEMORY){
 					// Shows the multiplier after the hit has already raised it. Mode 9 shows no
 					// multiplier.
 					LevelControler.Instance.hitGraphicsPool[i].GetComponent<ObjectHitHolderInterface>().SetXText("X "+currentBonusPointsMultiplier.ToString());
@@ -430,7 +430,7 @@ public partial class GameplayManager : MonoBehaviour {
 				// Points are written with dots as thousands separators. For example, 1,500,000
 				// gives "1.500.000 PTS" and 2,500 gives "2.500 PTS". Mode 9 shows three times the
 				// base value.
-				if(gameMode!=9){
+				if(gameMode!=(int)GameMode.MEMORY){
 					if(basicPointsValue>=1000000){
 						pointsNumberFormatString=pointsNumberFormatString+(basicPointsValue/1000000).ToString()+".";
 						pointsNumberFormatString=pointsNumberFormatString+((basicPointsValue%1000000)/1000).ToString("000")+"."+(basicPointsValue%1000).ToString("000")+" PTS";
@@ -453,7 +453,7 @@ public partial class GameplayManager : MonoBehaviour {
 				LevelControler.Instance.hitGraphicsPool[i].GetComponent<ObjectHitHolderInterface>().SetPointsNumberText(pointsNumberFormatString);
 
 				//add the postive text depending on object position
-				if(gameMode!=7){
+				if(gameMode!=(int)GameMode.FINDDIFFS){
 				//if the current game mode is not find the difference mode
 					//if found at the right half of the screen
 					if((position.x>=4 && position.y>=0) || (position.x>=0 && position.y>=4.17f)){

@@ -19,7 +19,7 @@ public partial class GameplayManager : MonoBehaviour
 		{
 			switch(gameMode)
 			{
-				case 0:
+				case (int)GameMode.REGULAR:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.translation)
@@ -30,7 +30,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 1:
+				case (int)GameMode.TIMEATTACK:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.translation)
@@ -41,7 +41,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 2:
+				case (int)GameMode.PICTURES:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectImage.sprite == foundObjectProperties.objectSprite)
@@ -64,7 +64,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 3:
+				case (int)GameMode.SILHOUETTES:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectImage.sprite == foundObjectProperties.objectSprite)
@@ -87,7 +87,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 4:
+				case (int)GameMode.ANAGRAM:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						// In this mode a slot may show the item's anagram or its translation, so
@@ -122,7 +122,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 5:
+				case (int)GameMode.FLASHLIGHT:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.translation)
@@ -133,7 +133,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 6:
+				case (int)GameMode.SCENEPARTS:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						// Slots are matched by the x and y of the RawImage uvRect on the item's
@@ -160,7 +160,7 @@ public partial class GameplayManager : MonoBehaviour
 			// find of the same item matches no slot and changes nothing.
 			switch(gameMode)
 			{
-				case 0:
+				case (int)GameMode.REGULAR:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.translation)
@@ -171,7 +171,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 1:
+				case (int)GameMode.TIMEATTACK:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.translation)
@@ -183,7 +183,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 2:
+				case (int)GameMode.PICTURES:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectImage.sprite == foundObjectProperties.objectSprite)
@@ -194,7 +194,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 3:
+				case (int)GameMode.SILHOUETTES:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectImage.sprite == foundObjectProperties.objectSprite)
@@ -205,7 +205,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 4:
+				case (int)GameMode.ANAGRAM:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.anagram)
@@ -232,7 +232,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 5:
+				case (int)GameMode.FLASHLIGHT:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectText.text == foundObjectProperties.translation)
@@ -243,7 +243,7 @@ public partial class GameplayManager : MonoBehaviour
 						}
 					}
 					break;
-				case 6:
+				case (int)GameMode.SCENEPARTS:
 					for (int i = 0; i < LevelControler.Instance.hiddenObjectsHolderInterface.childCount; i++)
 					{
 						if (LevelControler.Instance.hiddenObjectsHolderInterface.GetChild(i).GetComponent<HiddenObjectInterface>().hiddenObjectRawImage.uvRect.x == foundObjectProperties.transform.GetChild(0).GetChild(0).GetComponent<RawImage>().uvRect.x)

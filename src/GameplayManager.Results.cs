@@ -31,7 +31,7 @@ public partial class GameplayManager : MonoBehaviour
 		float pointsAlreadyCollectedForNextStar = 0f;
 		// Game mode 10 is the story mode. It swaps the coin and star widgets for the trophy holder
 		// and raises stepSpeed so the fill animation finishes almost at once.
-		if (gameMode == 10)
+		if (gameMode == (int)GameMode.STORY)
 		{
 		LevelControler.Instance.coinsAndStarsHolder.SetActive (false);
 		LevelControler.Instance.starsHolder.SetActive (false);
@@ -97,7 +97,7 @@ public partial class GameplayManager : MonoBehaviour
 				// 160 - 40 = 50.
 				if (newNumberOfStars > oldNumberOfStars && newNumberOfStars < 5) 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel1 [(int)newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel1 [newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = newNumberOfStars.ToString () + "/5";
 				}
 				else if (newNumberOfStars == 5) 
@@ -115,7 +115,7 @@ public partial class GameplayManager : MonoBehaviour
 				{
 					// No new star: the remaining points are counted against the next unreached
 					// threshold, using the old index.
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel1 [oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = oldNumberOfStars.ToString () + "/5";
 				}
 				
@@ -140,7 +140,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				if (newNumberOfStars > oldNumberOfStars && newNumberOfStars < 5) 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel2 [(int)newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel2 [newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = newNumberOfStars.ToString () + "/5";
 				}
 				else if (newNumberOfStars == 5) 
@@ -152,7 +152,7 @@ public partial class GameplayManager : MonoBehaviour
 				}
 				else 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel2 [oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = oldNumberOfStars.ToString () + "/5";
 				}
 				
@@ -177,7 +177,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				if (newNumberOfStars > oldNumberOfStars && newNumberOfStars < 5) 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel3 [(int)newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel3 [newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = newNumberOfStars.ToString () + "/5";
 				}
 				else if (newNumberOfStars == 5) 
@@ -189,7 +189,7 @@ public partial class GameplayManager : MonoBehaviour
 				}
 				else 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel3 [oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = oldNumberOfStars.ToString () + "/5";
 				}
 				
@@ -214,7 +214,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				if (newNumberOfStars > oldNumberOfStars && newNumberOfStars < 5) 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel4 [(int)newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel4 [newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = newNumberOfStars.ToString () + "/5";
 				}
 				else if (newNumberOfStars == 5) 
@@ -226,7 +226,7 @@ public partial class GameplayManager : MonoBehaviour
 				}
 				else 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel4 [oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = oldNumberOfStars.ToString () + "/5";
 				}
 				
@@ -251,7 +251,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				if (newNumberOfStars > oldNumberOfStars && newNumberOfStars < 5) 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel5 [(int)newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel5 [newNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = newNumberOfStars.ToString () + "/5";
 				}
 				else if (newNumberOfStars == 5) 
@@ -263,7 +263,7 @@ public partial class GameplayManager : MonoBehaviour
 				}
 				else 
 				{
-					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
+					LevelControler.Instance.pointsLeftForNextStar.text = (GlobalVariables.starValuesLevel5 [oldNumberOfStars] - GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] - score).ToString ();
 					LevelControler.Instance.gameOverStarsCollectedText.text = oldNumberOfStars.ToString () + "/5";
 				}
 				
@@ -305,9 +305,9 @@ public partial class GameplayManager : MonoBehaviour
 		}
 		// Each of modes 6, 8 and 9 has its own play area that has to be hidden. Other modes leave
 		// their objects as they are.
-		if (gameMode == 6) {hiddenObjectsHolder.SetActive (false);}
-		else if (gameMode == 8) {LevelControler.Instance.mosaicGamePanelHolder.SetActive (false);}
-		else if (gameMode == 9) 
+		if (gameMode == (int)GameMode.SCENEPARTS) {hiddenObjectsHolder.SetActive (false);}
+		else if (gameMode == (int)GameMode.MOSAIC) {LevelControler.Instance.mosaicGamePanelHolder.SetActive (false);}
+		else if (gameMode == (int)GameMode.MEMORY) 
 		{
 		cardGamePanelHolder.SetActive (false); 
 		LevelControler.Instance.memoryGameInterfaceHolder.SetActive (false);
@@ -316,7 +316,7 @@ public partial class GameplayManager : MonoBehaviour
 		SoundManager.Instance.Play_LevelFinished ();
 		
 		// Story mode waits only briefly before filling, because its star widgets are hidden.
-		if (gameMode != 10) {yield return new WaitForSeconds (2.2f);}
+		if (gameMode != (int)GameMode.STORY) {yield return new WaitForSeconds (2.2f);}
 		else {yield return new WaitForSeconds (0.3f);}
 		
 		// Second pass with the same switch on difficulty. It runs the fill animation, works out
@@ -335,12 +335,12 @@ public partial class GameplayManager : MonoBehaviour
 				{
 				// With oldNumberOfStars = 0 this is -1. The branch that uses it is guarded by
 				// oldNumberOfStars > 0, so it never indexes at -1.
-				int startLoopCounter = ((int)oldNumberOfStars - 1);		
+				int startLoopCounter = (oldNumberOfStars - 1);		
 				// Example: going from 1 to 3 stars runs i = 1, 2, 3. Passes 1 and 2 fill stars at
 				// index 1 and 2, and pass 3 shows the partial fill of index 3.
-				for (int i = 1; i <= (int)(newNumberOfStars - oldNumberOfStars + 1); i++) 
+				for (int i = 1; i <= newNumberOfStars - oldNumberOfStars + 1; i++) 
 					{
-					if (i < (int)(newNumberOfStars - oldNumberOfStars + 1)) 
+					if (i < newNumberOfStars - oldNumberOfStars + 1) 
 						{
 						if (oldNumberOfStars > 0)
 							{
@@ -355,29 +355,29 @@ public partial class GameplayManager : MonoBehaviour
 							// hides this.
 							while (GlobalVariables.starValuesLevel1 [startLoopCounter + i] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel1 [startLoopCounter + i] - GlobalVariables.starValuesLevel1 [startLoopCounter + i - 1]);
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel1 [startLoopCounter + i] - GlobalVariables.starValuesLevel1 [startLoopCounter + i - 1]);
 								pointsAlreadyCollectedForNextStar += step;
 								// Waiting for Time.deltaTime amounts to roughly one frame for each
 								// step.
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 						else
 							{
-							step = ((GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-							while (GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
+							step = ((GlobalVariables.starValuesLevel1 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+							while (GlobalVariables.starValuesLevel1 [oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars];
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel1 [oldNumberOfStars];
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 							// Each star after the first gained one starts its fill from empty.
@@ -388,18 +388,18 @@ public partial class GameplayManager : MonoBehaviour
 						// The partial progress into the next star is taken from the final total
 						// minus the last threshold reached. It does not use the animation
 						// accumulator.
-						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel1 [(int)newNumberOfStars - 1];	
+						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel1 [newNumberOfStars - 1];	
 						float tempCounter = 0f;
 						// The coin price for the missing part of the star is the full price scaled
 						// by the missing fraction, truncated. Example: price 30, progress 50 out
 						// of a band of 150 gives 30 - (int)(50 * 30 / 150) = 30 - 10 = 20 coins.
-						starFillPrice = GlobalVariables.fillStarPrices[(int)newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[(int)newNumberOfStars] / (GlobalVariables.starValuesLevel1 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel1 [(int)newNumberOfStars - 1]));
+						starFillPrice = GlobalVariables.fillStarPrices[newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[newNumberOfStars] / (GlobalVariables.starValuesLevel1 [newNumberOfStars] - GlobalVariables.starValuesLevel1 [newNumberOfStars - 1]));
 						step = (pointsAlreadyCollectedForNextStar / 60f) * stepSpeed;
 						// This fill starts at 0 and stops just below the target. The last drawn
 						// amount can be up to one step short.
 						while (tempCounter < pointsAlreadyCollectedForNextStar) 
 							{
-							LevelControler.Instance.levelFinishedStars [(int)newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel1 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel1 [(int)newNumberOfStars - 1]);
+							LevelControler.Instance.levelFinishedStars [newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel1 [newNumberOfStars] - GlobalVariables.starValuesLevel1 [newNumberOfStars - 1]);
 							tempCounter += step;
 							yield return new WaitForSeconds (Time.deltaTime);
 							}
@@ -412,24 +412,24 @@ public partial class GameplayManager : MonoBehaviour
 				{
 				// No star was gained. The current partial star grows from its old progress to old
 				// progress plus score.
-				step = ((GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+				step = ((GlobalVariables.starValuesLevel1 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
 				// The price follows the same scaled formula, but uses stored progress plus this
 				// score. Example: progress 60, score 30, band 150, price 30 gives 30 - (int)(90 *
 				// 30 / 150) = 30 - 18 = 12.
-				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / (GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars] - GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars - 1]));}
-				else {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / GlobalVariables.starValuesLevel1 [(int)oldNumberOfStars]);}
+				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / (GlobalVariables.starValuesLevel1 [oldNumberOfStars] - GlobalVariables.starValuesLevel1 [oldNumberOfStars - 1]));}
+				else {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / GlobalVariables.starValuesLevel1 [oldNumberOfStars]);}
 				float tempCounter = pointsAlreadyCollectedForNextStar;
 				// The second condition keeps the loop going for as long as the image is already
 				// full. This relies on the fill staying below 1 whenever no star was gained.
-				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[(int)oldNumberOfStars].fillAmount >= 1f) 
+				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[oldNumberOfStars].fillAmount >= 1f) 
 					{
 					if (oldNumberOfStars > 0) 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel1[(int)oldNumberOfStars] - GlobalVariables.starValuesLevel1[(int)oldNumberOfStars - 1]);
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel1[oldNumberOfStars] - GlobalVariables.starValuesLevel1[oldNumberOfStars - 1]);
 						}
 					else 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel1[(int)oldNumberOfStars];
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel1[oldNumberOfStars];
 						}
 					tempCounter += step;
 					yield return new WaitForSeconds (Time.deltaTime);
@@ -443,7 +443,7 @@ public partial class GameplayManager : MonoBehaviour
 				{
 					// The star count is only written upward here. The else branch below writes
 					// back the same old count.
-					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)newNumberOfStars;
+					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = newNumberOfStars;
 					// Three stars unlock the next level in this world, which is marked with 0
 					// where -1 meant locked. The last level of a world has no next level to
 					// unlock.
@@ -521,7 +521,7 @@ public partial class GameplayManager : MonoBehaviour
 				{
 				// No new star: the stored count is written back unchanged, while the added points
 				// above still count toward future stars.
-				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)oldNumberOfStars;
+				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = oldNumberOfStars;
 				}
 				// Points and stars are saved once per level finish, whichever branch ran.
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
@@ -533,50 +533,50 @@ public partial class GameplayManager : MonoBehaviour
 				
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-				int startLoopCounter = ((int)oldNumberOfStars - 1);		
-				for (int i = 1; i <= (int)(newNumberOfStars - oldNumberOfStars + 1); i++) 
+				int startLoopCounter = (oldNumberOfStars - 1);		
+				for (int i = 1; i <= newNumberOfStars - oldNumberOfStars + 1; i++) 
 					{
-					if (i < (int)(newNumberOfStars - oldNumberOfStars + 1)) 
+					if (i < newNumberOfStars - oldNumberOfStars + 1) 
 						{
 						if (oldNumberOfStars > 0)
 							{
 							step = ((GlobalVariables.starValuesLevel2 [startLoopCounter + i] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
 							while (GlobalVariables.starValuesLevel2 [startLoopCounter + i] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel2 [startLoopCounter + i] - GlobalVariables.starValuesLevel2 [startLoopCounter + i - 1]);
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel2 [startLoopCounter + i] - GlobalVariables.starValuesLevel2 [startLoopCounter + i - 1]);
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 						else
 							{
-							step = ((GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-							while (GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
+							step = ((GlobalVariables.starValuesLevel2 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+							while (GlobalVariables.starValuesLevel2 [oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars];
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel2 [oldNumberOfStars];
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager. Instance.Play_WinStar ();
 							}
 							pointsAlreadyCollectedForNextStar = 0f;
 						}
 					else if (newNumberOfStars < 5)
 						{
-						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel2 [(int)newNumberOfStars - 1];	
+						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel2 [newNumberOfStars - 1];	
 						float tempCounter = 0f;
-						starFillPrice = GlobalVariables.fillStarPrices[(int)newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[(int)newNumberOfStars] / (GlobalVariables.starValuesLevel2 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel2 [(int)newNumberOfStars - 1]));
+						starFillPrice = GlobalVariables.fillStarPrices[newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[newNumberOfStars] / (GlobalVariables.starValuesLevel2 [newNumberOfStars] - GlobalVariables.starValuesLevel2 [newNumberOfStars - 1]));
 						step = (pointsAlreadyCollectedForNextStar / 60f) * stepSpeed;
 						while (tempCounter < pointsAlreadyCollectedForNextStar) 
 							{
-							LevelControler.Instance.levelFinishedStars [(int)newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel2 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel2 [(int)newNumberOfStars - 1]);
+							LevelControler.Instance.levelFinishedStars [newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel2 [newNumberOfStars] - GlobalVariables.starValuesLevel2 [newNumberOfStars - 1]);
 							tempCounter += step;
 							yield return new WaitForSeconds (Time.deltaTime);
 							}
@@ -587,19 +587,19 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				step = ((GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / (GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars] - GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars - 1]));}
-				else {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / GlobalVariables.starValuesLevel2 [(int)oldNumberOfStars]);}
+				step = ((GlobalVariables.starValuesLevel2 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / (GlobalVariables.starValuesLevel2 [oldNumberOfStars] - GlobalVariables.starValuesLevel2 [oldNumberOfStars - 1]));}
+				else {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / GlobalVariables.starValuesLevel2 [oldNumberOfStars]);}
 				float tempCounter = pointsAlreadyCollectedForNextStar;
-				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[(int)oldNumberOfStars].fillAmount >= 1f) 
+				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[oldNumberOfStars].fillAmount >= 1f) 
 					{
 					if (oldNumberOfStars > 0) 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel2[(int)oldNumberOfStars] - GlobalVariables.starValuesLevel2[(int)oldNumberOfStars - 1]);
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel2[oldNumberOfStars] - GlobalVariables.starValuesLevel2[oldNumberOfStars - 1]);
 						}
 					else 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel2[(int)oldNumberOfStars];
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel2[oldNumberOfStars];
 						}
 					tempCounter += step;
 					yield return new WaitForSeconds (Time.deltaTime);
@@ -609,7 +609,7 @@ public partial class GameplayManager : MonoBehaviour
 				GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] += score;
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)newNumberOfStars;
+					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = newNumberOfStars;
 					if (newNumberOfStars >= 3) 
 					{
 					if (GlobalVariables.selectedLevel < GlobalVariables.levelTypes [GlobalVariables.selectedWorld].Count - 1) 
@@ -668,7 +668,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)oldNumberOfStars;
+				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = oldNumberOfStars;
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				break;
@@ -679,50 +679,50 @@ public partial class GameplayManager : MonoBehaviour
 				
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-				int startLoopCounter = ((int)oldNumberOfStars - 1);		
-				for (int i = 1; i <= (int)(newNumberOfStars - oldNumberOfStars + 1); i++) 
+				int startLoopCounter = (oldNumberOfStars - 1);		
+				for (int i = 1; i <= newNumberOfStars - oldNumberOfStars + 1; i++) 
 					{
-					if (i < (int)(newNumberOfStars - oldNumberOfStars + 1)) 
+					if (i < newNumberOfStars - oldNumberOfStars + 1) 
 						{
 						if (oldNumberOfStars > 0)
 							{
 							step = ((GlobalVariables.starValuesLevel3 [startLoopCounter + i] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
 							while (GlobalVariables.starValuesLevel3 [startLoopCounter + i] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel3 [startLoopCounter + i] - GlobalVariables.starValuesLevel3 [startLoopCounter + i - 1]);
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel3 [startLoopCounter + i] - GlobalVariables.starValuesLevel3 [startLoopCounter + i - 1]);
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 						else
 							{
-							step = ((GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-							while (GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
+							step = ((GlobalVariables.starValuesLevel3 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+							while (GlobalVariables.starValuesLevel3 [oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars];
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel3 [oldNumberOfStars];
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 							pointsAlreadyCollectedForNextStar = 0f;
 						}
 					else if (newNumberOfStars < 5)
 						{
-						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel3 [(int)newNumberOfStars - 1];	
+						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel3 [newNumberOfStars - 1];	
 						float tempCounter = 0f;
-						starFillPrice = GlobalVariables.fillStarPrices[(int)newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[(int)newNumberOfStars] / (GlobalVariables.starValuesLevel3 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel3 [(int)newNumberOfStars - 1]));
+						starFillPrice = GlobalVariables.fillStarPrices[newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[newNumberOfStars] / (GlobalVariables.starValuesLevel3 [newNumberOfStars] - GlobalVariables.starValuesLevel3 [newNumberOfStars - 1]));
 						step = (pointsAlreadyCollectedForNextStar / 60f) * stepSpeed;
 						while (tempCounter < pointsAlreadyCollectedForNextStar) 
 							{
-							LevelControler.Instance.levelFinishedStars [(int)newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel3 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel3 [(int)newNumberOfStars - 1]);
+							LevelControler.Instance.levelFinishedStars [newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel3 [newNumberOfStars] - GlobalVariables.starValuesLevel3 [newNumberOfStars - 1]);
 							tempCounter += step;
 							yield return new WaitForSeconds (Time.deltaTime);
 							}
@@ -733,19 +733,19 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				step = ((GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / (GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars] - GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars - 1]));}
-				else {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / GlobalVariables.starValuesLevel3 [(int)oldNumberOfStars]);}
+				step = ((GlobalVariables.starValuesLevel3 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / (GlobalVariables.starValuesLevel3 [oldNumberOfStars] - GlobalVariables.starValuesLevel3 [oldNumberOfStars - 1]));}
+				else {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / GlobalVariables.starValuesLevel3 [oldNumberOfStars]);}
 				float tempCounter = pointsAlreadyCollectedForNextStar;
-				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[(int)oldNumberOfStars].fillAmount >= 1f) 
+				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[oldNumberOfStars].fillAmount >= 1f) 
 					{
 					if (oldNumberOfStars > 0) 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel3[(int)oldNumberOfStars] - GlobalVariables.starValuesLevel3[(int)oldNumberOfStars - 1]);
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel3[oldNumberOfStars] - GlobalVariables.starValuesLevel3[oldNumberOfStars - 1]);
 						}
 					else 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel3[(int)oldNumberOfStars];
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel3[oldNumberOfStars];
 						}
 					tempCounter += step;
 					yield return new WaitForSeconds (Time.deltaTime);
@@ -755,7 +755,7 @@ public partial class GameplayManager : MonoBehaviour
 				GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] += score;
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)newNumberOfStars;
+					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = newNumberOfStars;
 					if (newNumberOfStars >= 3) 
 					{
 					if (GlobalVariables.selectedLevel < GlobalVariables.levelTypes [GlobalVariables.selectedWorld].Count - 1) 
@@ -814,7 +814,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)oldNumberOfStars;
+				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = oldNumberOfStars;
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				break;
@@ -824,50 +824,50 @@ public partial class GameplayManager : MonoBehaviour
 				{
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-				int startLoopCounter = ((int)oldNumberOfStars - 1);		
-				for (int i = 1; i <= (int)(newNumberOfStars - oldNumberOfStars + 1); i++) 
+				int startLoopCounter = (oldNumberOfStars - 1);		
+				for (int i = 1; i <= newNumberOfStars - oldNumberOfStars + 1; i++) 
 					{
-					if (i < (int)(newNumberOfStars - oldNumberOfStars + 1)) 
+					if (i < newNumberOfStars - oldNumberOfStars + 1) 
 						{
 						if (oldNumberOfStars > 0)
 							{
 							step = ((GlobalVariables.starValuesLevel4 [startLoopCounter + i] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
 							while (GlobalVariables.starValuesLevel4 [startLoopCounter + i] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel4 [startLoopCounter + i] - GlobalVariables.starValuesLevel4 [startLoopCounter + i - 1]);
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel4 [startLoopCounter + i] - GlobalVariables.starValuesLevel4 [startLoopCounter + i - 1]);
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 						else
 							{
-							step = ((GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-							while (GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
+							step = ((GlobalVariables.starValuesLevel4 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+							while (GlobalVariables.starValuesLevel4 [oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars];
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel4 [oldNumberOfStars];
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 							pointsAlreadyCollectedForNextStar = 0f;
 						}
 					else if (newNumberOfStars < 5)
 						{
-						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel4 [(int)newNumberOfStars - 1];	
+						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel4 [newNumberOfStars - 1];	
 						float tempCounter = 0f;
-						starFillPrice = GlobalVariables.fillStarPrices[(int)newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[(int)newNumberOfStars] / (GlobalVariables.starValuesLevel4 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel4 [(int)newNumberOfStars - 1]));
+						starFillPrice = GlobalVariables.fillStarPrices[newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[newNumberOfStars] / (GlobalVariables.starValuesLevel4 [newNumberOfStars] - GlobalVariables.starValuesLevel4 [newNumberOfStars - 1]));
 						step = (pointsAlreadyCollectedForNextStar / 60f) * stepSpeed;
 						while (tempCounter < pointsAlreadyCollectedForNextStar) 
 							{
-							LevelControler.Instance.levelFinishedStars [(int)newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel4 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel4 [(int)newNumberOfStars - 1]);
+							LevelControler.Instance.levelFinishedStars [newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel4 [newNumberOfStars] - GlobalVariables.starValuesLevel4 [newNumberOfStars - 1]);
 							tempCounter += step;
 							yield return new WaitForSeconds (Time.deltaTime);
 							}
@@ -878,19 +878,19 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				step = ((GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / (GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars] - GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars - 1]));}
-				else {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / GlobalVariables.starValuesLevel4 [(int)oldNumberOfStars]);}
+				step = ((GlobalVariables.starValuesLevel4 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / (GlobalVariables.starValuesLevel4 [oldNumberOfStars] - GlobalVariables.starValuesLevel4 [oldNumberOfStars - 1]));}
+				else {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / GlobalVariables.starValuesLevel4 [oldNumberOfStars]);}
 				float tempCounter = pointsAlreadyCollectedForNextStar;
-				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[(int)oldNumberOfStars].fillAmount >= 1f) 
+				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[oldNumberOfStars].fillAmount >= 1f) 
 					{
 					if (oldNumberOfStars > 0) 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel4[(int)oldNumberOfStars] - GlobalVariables.starValuesLevel4[(int)oldNumberOfStars - 1]);
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel4[oldNumberOfStars] - GlobalVariables.starValuesLevel4[oldNumberOfStars - 1]);
 						}
 					else 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel4[(int)oldNumberOfStars];
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel4[oldNumberOfStars];
 						}
 					tempCounter += step;
 					yield return new WaitForSeconds (Time.deltaTime);
@@ -900,7 +900,7 @@ public partial class GameplayManager : MonoBehaviour
 				GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] += score;
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)newNumberOfStars;
+					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = newNumberOfStars;
 					if (newNumberOfStars >= 3) 
 					{
 					if (GlobalVariables.selectedLevel < GlobalVariables.levelTypes [GlobalVariables.selectedWorld].Count - 1) 
@@ -959,7 +959,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)oldNumberOfStars;
+				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = oldNumberOfStars;
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				break;
@@ -969,50 +969,50 @@ public partial class GameplayManager : MonoBehaviour
 				{
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-				int startLoopCounter = ((int)oldNumberOfStars - 1);		
-				for (int i = 1; i <= (int)(newNumberOfStars - oldNumberOfStars + 1); i++) 
+				int startLoopCounter = (oldNumberOfStars - 1);		
+				for (int i = 1; i <= newNumberOfStars - oldNumberOfStars + 1; i++) 
 					{
-					if (i < (int)(newNumberOfStars - oldNumberOfStars + 1)) 
+					if (i < newNumberOfStars - oldNumberOfStars + 1) 
 						{
 						if (oldNumberOfStars > 0)
 							{
 							step = ((GlobalVariables.starValuesLevel5 [startLoopCounter + i] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
 							while (GlobalVariables.starValuesLevel5 [startLoopCounter + i] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel5 [startLoopCounter + i] - GlobalVariables.starValuesLevel5 [startLoopCounter + i - 1]);
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / (GlobalVariables.starValuesLevel5 [startLoopCounter + i] - GlobalVariables.starValuesLevel5 [startLoopCounter + i - 1]);
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 						else
 							{
-							step = ((GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-							while (GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
+							step = ((GlobalVariables.starValuesLevel5 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+							while (GlobalVariables.starValuesLevel5 [oldNumberOfStars] >= pointsAlreadyCollectedForNextStar) 
 								{
-								LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars];
+								LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = (pointsAlreadyCollectedForNextStar) / GlobalVariables.starValuesLevel5 [oldNumberOfStars];
 								pointsAlreadyCollectedForNextStar += step;
 								yield return new WaitForSeconds (Time.deltaTime);
 								}
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].fillAmount = 1f;
-							LevelControler.Instance.levelStarFinishParticles [(int)oldNumberOfStars + i - 1].SetActive (true);
-							LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars + i - 1].color = Color.white;
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].fillAmount = 1f;
+							LevelControler.Instance.levelStarFinishParticles [oldNumberOfStars + i - 1].SetActive (true);
+							LevelControler.Instance.levelFinishedStars [oldNumberOfStars + i - 1].color = Color.white;
 							SoundManager.Instance.Play_WinStar ();
 							}
 							pointsAlreadyCollectedForNextStar = 0f;
 						}
 					else if (newNumberOfStars < 5)
 						{
-						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel5 [(int)newNumberOfStars - 1];	
+						pointsAlreadyCollectedForNextStar = GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] + score - GlobalVariables.starValuesLevel5 [newNumberOfStars - 1];	
 						float tempCounter = 0f;
-						starFillPrice = GlobalVariables.fillStarPrices[(int)newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[(int)newNumberOfStars] / (GlobalVariables.starValuesLevel5 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel5 [(int)newNumberOfStars - 1]));
+						starFillPrice = GlobalVariables.fillStarPrices[newNumberOfStars] - (int)(pointsAlreadyCollectedForNextStar * GlobalVariables.fillStarPrices[newNumberOfStars] / (GlobalVariables.starValuesLevel5 [newNumberOfStars] - GlobalVariables.starValuesLevel5 [newNumberOfStars - 1]));
 						step = (pointsAlreadyCollectedForNextStar / 60f) * stepSpeed;
 						while (tempCounter < pointsAlreadyCollectedForNextStar) 
 							{
-							LevelControler.Instance.levelFinishedStars [(int)newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel5 [(int)newNumberOfStars] - GlobalVariables.starValuesLevel5 [(int)newNumberOfStars - 1]);
+							LevelControler.Instance.levelFinishedStars [newNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel5 [newNumberOfStars] - GlobalVariables.starValuesLevel5 [newNumberOfStars - 1]);
 							tempCounter += step;
 							yield return new WaitForSeconds (Time.deltaTime);
 							}
@@ -1023,19 +1023,19 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				step = ((GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
-				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / (GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars] - GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars - 1]));}
-				else {starFillPrice = GlobalVariables.fillStarPrices[(int)oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [(int)oldNumberOfStars] / GlobalVariables.starValuesLevel5 [(int)oldNumberOfStars]);}
+				step = ((GlobalVariables.starValuesLevel5 [oldNumberOfStars] - pointsAlreadyCollectedForNextStar) / 60f) * stepSpeed;
+				if (oldNumberOfStars > 0) {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / (GlobalVariables.starValuesLevel5 [oldNumberOfStars] - GlobalVariables.starValuesLevel5 [oldNumberOfStars - 1]));}
+				else {starFillPrice = GlobalVariables.fillStarPrices[oldNumberOfStars] - (int)((pointsAlreadyCollectedForNextStar + score) * GlobalVariables.fillStarPrices [oldNumberOfStars] / GlobalVariables.starValuesLevel5 [oldNumberOfStars]);}
 				float tempCounter = pointsAlreadyCollectedForNextStar;
-				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[(int)oldNumberOfStars].fillAmount >= 1f) 
+				while (pointsAlreadyCollectedForNextStar + score >= tempCounter || LevelControler.Instance.levelFinishedStars[oldNumberOfStars].fillAmount >= 1f) 
 					{
 					if (oldNumberOfStars > 0) 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel5[(int)oldNumberOfStars] - GlobalVariables.starValuesLevel5[(int)oldNumberOfStars - 1]);
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / (GlobalVariables.starValuesLevel5[oldNumberOfStars] - GlobalVariables.starValuesLevel5[oldNumberOfStars - 1]);
 						}
 					else 
 						{
-						LevelControler.Instance.levelFinishedStars [(int)oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel5[(int)oldNumberOfStars];
+						LevelControler.Instance.levelFinishedStars [oldNumberOfStars].fillAmount = tempCounter / GlobalVariables.starValuesLevel5[oldNumberOfStars];
 						}
 					tempCounter += step;
 					yield return new WaitForSeconds (Time.deltaTime);
@@ -1045,7 +1045,7 @@ public partial class GameplayManager : MonoBehaviour
 				GlobalVariables.levelPoints [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] += score;
 				if (newNumberOfStars > oldNumberOfStars) 
 				{
-					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)newNumberOfStars;
+					GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = newNumberOfStars;
 					if (newNumberOfStars >= 3) 
 					{
 					if (GlobalVariables.selectedLevel < GlobalVariables.levelTypes [GlobalVariables.selectedWorld].Count - 1) 
@@ -1104,7 +1104,7 @@ public partial class GameplayManager : MonoBehaviour
 				
 				else 
 				{
-				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = (int)oldNumberOfStars;
+				GlobalVariables.levelStars [GlobalVariables.selectedWorld] [GlobalVariables.selectedLevel] = oldNumberOfStars;
 				}
 				GlobalVariables.globalVariables.SaveLevelPointsAndStarsToPrefs ();
 				break;
@@ -1116,7 +1116,7 @@ public partial class GameplayManager : MonoBehaviour
 		
 		// Story progress is recorded only in mode 10. An empty next location means this story
 		// branch has no further location to add.
-		if (gameMode == 10)
+		if (gameMode == (int)GameMode.STORY)
 		{
 		GlobalVariables.globalVariables.FlurryEvent("StoryEvents", "XmlCompleted", StoryManager.Instance.xmlName);
 		if (StoryManager.Instance.nextStoryLocation != string.Empty)
@@ -1172,7 +1172,7 @@ public partial class GameplayManager : MonoBehaviour
 			}
 		// Story mode only shows Continue and Home, moved to fixed x positions. The 0.4 s pauses
 		// show the buttons one after another.
-		if (gameMode == 10)
+		if (gameMode == (int)GameMode.STORY)
 			{
 			LevelControler.Instance.finishContinueButton.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (48.1f, LevelControler.Instance.finishContinueButton.GetComponent<RectTransform> ().anchoredPosition.y);
 			LevelControler.Instance.finishContinueButton.SetActive (true);

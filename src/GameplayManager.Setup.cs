@@ -29,7 +29,7 @@ public partial class GameplayManager : MonoBehaviour {
 
         // Mode 6 searches among generated scene parts on the gameplay canvas rather than the
         // objects placed in the scene, so the holder is looked up under a different path.
-        if (gameMode != 6)
+        if (gameMode != (int)GameMode.SCENEPARTS)
         {
             hiddenObjectsHolder = GameObject.Find("SceneHolder/ObjectsHolder");
         }
@@ -47,7 +47,7 @@ public partial class GameplayManager : MonoBehaviour {
 
         switch(gameMode)
         {
-            case 0:
+            case (int)GameMode.REGULAR:
                 // The tutorial is stretched to fill its parent by zeroing both offsets; its scale
                 // is reset to one after SetParent. The same block repeats for every mode that has
                 // a tutorial.
@@ -71,7 +71,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 1:
+            case (int)GameMode.TIMEATTACK:
                 if(!GlobalVariables.tutorialCompletedTimeAttack)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -96,7 +96,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 2:
+            case (int)GameMode.PICTURES:
                 if(!GlobalVariables.tutorialCompletedPictures)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -117,7 +117,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 3:
+            case (int)GameMode.SILHOUETTES:
                 if(!GlobalVariables.tutorialCompletedSilhouettes)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -138,7 +138,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 4:
+            case (int)GameMode.ANAGRAM:
                 if(!GlobalVariables.tutorialCompletedAnagram)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -159,7 +159,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 5:
+            case (int)GameMode.FLASHLIGHT:
                 if(!GlobalVariables.tutorialCompletedFlashlight)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -180,7 +180,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 6:
+            case (int)GameMode.SCENEPARTS:
                 if(!GlobalVariables.tutorialCompletedSceneParts)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -253,7 +253,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (LevelControler.Instance.memoryGameInterfaceHolder);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 7:
+            case (int)GameMode.FINDDIFFS:
                 if(!GlobalVariables.tutorialCompletedFindTheDifference)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -301,7 +301,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 8:
+            case (int)GameMode.MOSAIC:
                 if(!GlobalVariables.tutorialCompletedMosaicGame)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -328,7 +328,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (LevelControler.Instance.memoryGameInterfaceHolder);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 9:
+            case (int)GameMode.MEMORY:
                 if(!GlobalVariables.tutorialCompletedMemoryGame)
                 {
                     tutorialObject = Instantiate (tutorialPrefab).transform;
@@ -352,7 +352,7 @@ public partial class GameplayManager : MonoBehaviour {
                 Destroy (textureRenderCamera);
                 Destroy (LevelControler.Instance.storyCanvas);
                 break;
-            case 10:
+            case (int)GameMode.STORY:
                 // Mode 10 hides the search list, hint, pause button, timer and bonus bar and keeps
                 // the story canvas; it picks no objects.
                 LevelControler.Instance.hiddenObjectsHolderInterface.gameObject.SetActive(false);
@@ -402,23 +402,23 @@ public partial class GameplayManager : MonoBehaviour {
 
         // This branch picks objects for modes 0, 2, 3, 4, 5, 6 and 7. Modes 8, 9 and 10 pick none
         // here, and mode 1 has its own branch below.
-        if(GlobalVariables.gameMode != 1 && GlobalVariables.gameMode != 8 && GlobalVariables.gameMode != 9 && GlobalVariables.gameMode != 10)
+        if(GlobalVariables.gameMode != (int)GameMode.TIMEATTACK && GlobalVariables.gameMode != (int)GameMode.MOSAIC && GlobalVariables.gameMode != (int)GameMode.MEMORY && GlobalVariables.gameMode != (int)GameMode.STORY)
         {
             int i = 0;
-            if(gameMode != 7 && gameMode != 2 && gameMode != 3)
+            if(gameMode != (int)GameMode.FINDDIFFS && gameMode != (int)GameMode.PICTURES && gameMode != (int)GameMode.SILHOUETTES)
             {
                 // When the same level is replayed, the two objects chosen first last time are put
                 // in the list again. The saved string must hold two names separated by a comma, or
-                // savedLevelsNames[1] is out of range.
+                // savedObjectNames[1] is out of range.
                 if(GlobalVariables.lastPlayedWorld == GlobalVariables.selectedWorld &&
                     GlobalVariables.lastPlayedLevel == GlobalVariables.selectedLevel &&
                     GlobalVariables.lastTwoObjects != string.Empty)
                 {
-                    string[] savedLevelsNames = GlobalVariables.lastTwoObjects.Split (char.Parse (","));
+                    string[] savedObjectNames = GlobalVariables.lastTwoObjects.Split (char.Parse (","));
                     for(int j = 0; j < hiddenObjectsHolder.transform.childCount; j++)
                     {
-                        if(hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ().objectName == savedLevelsNames [0] ||
-                            hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ().objectName == savedLevelsNames [1])
+                        if(hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ().objectName == savedObjectNames [0] ||
+                            hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ().objectName == savedObjectNames [1])
                         {
                             remainingHiddenObjectsList.Add (hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ());
                             i++;
@@ -439,9 +439,9 @@ public partial class GameplayManager : MonoBehaviour {
                 // reused.
                 GlobalVariables.lastTwoObjects = string.Empty;
             }
-            if(gameMode != 7)
+            if(gameMode != (int)GameMode.FINDDIFFS)
             {
-                if(gameMode != 2 && gameMode != 3)
+                if(gameMode != (int)GameMode.PICTURES && gameMode != (int)GameMode.SILHOUETTES)
                 {
                     // Draws random children until there are enough distinct ones. This never ends
                     // if the holder has fewer children than hiddenObjectsNumber.
@@ -455,30 +455,30 @@ public partial class GameplayManager : MonoBehaviour {
                         }
                     }
                 }
-                else if(gameMode == 2)
+                else if(gameMode == (int)GameMode.PICTURES)
                 {
                     // Picture mode only offers objects that have a sprite to show. The pool must
                     // hold at least hiddenObjectsNumber entries, or the loop below never ends.
-                    List<ObjectProperties> objectsWithTranslationList = new List<ObjectProperties> ();
+                    List<ObjectProperties> objectsWithSpriteList = new List<ObjectProperties> ();
                     for(int j = 0; j < hiddenObjectsHolder.transform.childCount; j++)
                     {
                         // If object has an image.
                         if(hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ().objectSprite != null)
                         {
-                            objectsWithTranslationList.Add (hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ());
+                            objectsWithSpriteList.Add (hiddenObjectsHolder.transform.GetChild (j).GetComponent<ObjectProperties> ());
                         }
                     }
                     while(i < hiddenObjectsNumber)
                     {
-                        int newRandom = UnityEngine.Random.Range (0,objectsWithTranslationList.Count);
-                        if(!remainingHiddenObjectsList.Contains(objectsWithTranslationList [newRandom]))
+                        int newRandom = UnityEngine.Random.Range (0,objectsWithSpriteList.Count);
+                        if(!remainingHiddenObjectsList.Contains(objectsWithSpriteList [newRandom]))
                         {
-                            remainingHiddenObjectsList.Add (objectsWithTranslationList [newRandom]);
+                            remainingHiddenObjectsList.Add (objectsWithSpriteList [newRandom]);
                             i++;
                         }
                     }
                 }
-                else if(gameMode == 3)
+                else if(gameMode == (int)GameMode.SILHOUETTES)
                 {
                     // Silhouette mode needs a sprite that is also marked as a silhouette; the same
                     // pool size rule applies.
@@ -539,7 +539,7 @@ public partial class GameplayManager : MonoBehaviour {
             }
 
             i = 0;
-            if(gameMode != 7)
+            if(gameMode != (int)GameMode.FINDDIFFS)
             {
                 // Takes random objects from the picked list into the search interface, at most
                 // numberOfOfferedObjectsForSearching of them and never more than
@@ -550,7 +550,7 @@ public partial class GameplayManager : MonoBehaviour {
                     GameObject newObject = Instantiate (LevelControler.Instance.hiddenObjectInterfacePrefab, Vector3.zero, LevelControler.Instance.hiddenObjectInterfacePrefab.transform.rotation);
                     newObject.transform.SetParent (LevelControler.Instance.hiddenObjectsHolderInterface);
                     newObject.transform.localScale = Vector3.one;
-                    if(gameMode != 6)
+                    if(gameMode != (int)GameMode.SCENEPARTS)
                     {
                         // Only objects on offer get their click collider turned on.
                         remainingHiddenObjectsList [newRandom].transform.FindChild ("AnimationHolder/ObjectSprite").GetComponent<Collider2D> ().enabled = true;
@@ -566,17 +566,17 @@ public partial class GameplayManager : MonoBehaviour {
 
                     switch(gameMode)
                     {
-                        case 0:
+                        case (int)GameMode.REGULAR:
                             // Regular game mode
                             newObject.GetComponent<HiddenObjectInterface> ().imagesGameplayHolder.SetActive (false);
                             newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectText.text = currentHiddenObjects [currentHiddenObjects.Count -1].translation;
                             break;
-                        case 1:
+                        case (int)GameMode.TIMEATTACK:
                             // Time attack mode
                             newObject.GetComponent<HiddenObjectInterface> ().imagesGameplayHolder.SetActive (false);
                             newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectText.text = currentHiddenObjects [currentHiddenObjects.Count -1].translation;
                             break;
-                        case 2:
+                        case (int)GameMode.PICTURES:
                             // Pictures mode
                             newObject.GetComponent<HiddenObjectInterface> ().textsGameplayHolder.SetActive (false);
                             newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectImage.sprite = currentHiddenObjects [currentHiddenObjects.Count - 1].objectSprite;
@@ -591,7 +591,7 @@ public partial class GameplayManager : MonoBehaviour {
                                 newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectImage.GetComponent<RectTransform> ().sizeDelta = new Vector2 (newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectImage.GetComponent<RectTransform> ().sizeDelta.x, 80f);
                             }
                             break;
-                        case 3:
+                        case (int)GameMode.SILHOUETTES:
                             // Silhouette mode
                             newObject.GetComponent<HiddenObjectInterface> ().textsGameplayHolder.SetActive (false);
                             newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectImage.sprite = currentHiddenObjects [currentHiddenObjects.Count - 1].objectSprite;
@@ -606,17 +606,17 @@ public partial class GameplayManager : MonoBehaviour {
                                 newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectImage.GetComponent<RectTransform> ().sizeDelta = new Vector2 (newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectImage.GetComponent<RectTransform> ().sizeDelta.x, 80f);
                             }
                             break;
-                        case 4:
+                        case (int)GameMode.ANAGRAM:
                             // Anagram mode
                             newObject.GetComponent<HiddenObjectInterface> ().imagesGameplayHolder.SetActive (false);
                             newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectText.text = currentHiddenObjects [currentHiddenObjects.Count -1].anagram;
                             break;
-                        case 5:
+                        case (int)GameMode.FLASHLIGHT:
                             // Flashlight mode
                             newObject.GetComponent<HiddenObjectInterface> ().imagesGameplayHolder.SetActive (false);
                             newObject.GetComponent<HiddenObjectInterface> ().hiddenObjectText.text = currentHiddenObjects [currentHiddenObjects.Count -1].translation;
                             break;
-                        case 6:
+                        case (int)GameMode.SCENEPARTS:
                             // Scene parts mode
                             newObject.GetComponent<HiddenObjectInterface> ().textsGameplayHolder.SetActive (false);
                             GameObject automaticallyGeneratedRawImage = newObject.GetComponent<HiddenObjectInterface>().hiddenObjectImage.gameObject;
@@ -701,7 +701,7 @@ public partial class GameplayManager : MonoBehaviour {
                 remainingHiddenObjectsList.Clear ();
             }
         }
-        else if(GlobalVariables.gameMode == 1)
+        else if(GlobalVariables.gameMode == (int)GameMode.TIMEATTACK)
         {
             // In time attack every object in the holder can be offered, with no limit of
             // hiddenObjectsNumber and no replay of the saved pair.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 
@@ -272,7 +271,7 @@ public partial class GameplayManager : MonoBehaviour
         LevelControler.Instance.loadingHolder.SetActive(true);
         // Game mode 10 uses the "Main" variant of the departing transition. The clip is restarted
         // from time 0 on layer 0.
-        if (GlobalVariables.gameMode != 10)
+        if (GlobalVariables.gameMode != (int)GameMode.STORY)
         {
             LevelControler.Instance.loadingHolder.transform.GetChild(0).GetComponent<Animator>().Play("LoadingTransitionDeparting", 0, 0);
         }

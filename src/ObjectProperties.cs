@@ -19,7 +19,7 @@ public class ObjectProperties : MonoBehaviour {
 
 	void Awake () {
 		translation = LanguageManager.Instance.words [translationIndex];
-		if (GlobalVariables.gameMode == 4) {
+		if (GlobalVariables.gameMode == (int)GameMode.ANAGRAM) {
 			anagram = MakeAnagram (translation);
 			// Reshuffles until the anagram differs from the word, while a word of it has two
 			// different letters to swap; one with no other order, such as a single letter, stays.
@@ -59,21 +59,21 @@ public class ObjectProperties : MonoBehaviour {
 	/// letter is upper-cased before shuffling, so the capital can land anywhere.
 	/// </summary>
 	public string MakeAnagram (string s) {
-		string[] strings = s.Split(new char[] { ' ' });
+		string[] words = s.Split(new char[] { ' ' });
 		string anagram = string.Empty;
 		List<string> letters = new List<string>();
 		List<string> randomLetters = new List<string>();
-		for (int j = 0; j < strings.Length; j++)
+		for (int j = 0; j < words.Length; j++)
 		{
-			for (int i = 0; i < strings[j].Length; i++)
+			for (int i = 0; i < words[j].Length; i++)
 			{
 				if (i == 0)
 				{
-					letters.Add(strings[j][i].ToString().ToUpper());
+					letters.Add(words[j][i].ToString().ToUpper());
 				}
 				else
 				{
-					letters.Add(strings[j][i].ToString());
+					letters.Add(words[j][i].ToString());
 				}
 			}
 
@@ -83,7 +83,7 @@ public class ObjectProperties : MonoBehaviour {
 				anagram += letters[randomIndex];
 				letters.RemoveAt(randomIndex);
 			}
-			if (j < strings.Length - 1)
+			if (j < words.Length - 1)
 			{
 				anagram += " ";
 			}

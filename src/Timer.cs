@@ -42,7 +42,7 @@ public class Timer : MonoBehaviour {
 	}
 
 	void Update () {
-		if (!GameplayManager.gameplayManager.gamePaused && GameplayManager.gameplayManager.gameMode == 1) {
+		if (!GameplayManager.gameplayManager.gamePaused && GameplayManager.gameplayManager.gameMode == (int)GameMode.TIMEATTACK) {
 			// Mode 1 counts down. Each time the 100 hundredths run out, one second is taken.
 			// Passing 0 seconds borrows a minute, and minutes going below zero ends the game.
 			if (miliseconds <= 0f) {
@@ -105,7 +105,7 @@ public class Timer : MonoBehaviour {
 					gameoverCalled = true;
 				}
 			}
-		} else if (!GameplayManager.gameplayManager.gamePaused && GameplayManager.gameplayManager.gameMode != 1){
+		} else if (!GameplayManager.gameplayManager.gamePaused && GameplayManager.gameplayManager.gameMode != (int)GameMode.TIMEATTACK){
 			// All other modes count elapsed time up and roll 59 seconds over into the next minute.
 			if (miliseconds >= 100f) {
 				if (seconds >= 59) {

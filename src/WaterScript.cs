@@ -3,12 +3,12 @@ using UnityEngine;
 public class WaterScript : MonoBehaviour
 {
     private Material water;
-    private float tempx, tempy;
+    private float offsetX, offsetY;
 
     public float WaveSpeedX;
     public float WaveSpeedY;
 
-    private Vector2 temp;
+    private Vector2 offset;
 
     // Use this for initialization
     void Start()
@@ -20,15 +20,15 @@ public class WaterScript : MonoBehaviour
     void Update()
     {
         // Offsets grow by speed times frame time, so scroll rate is frame-rate independent.
-        tempx = tempx + WaveSpeedX * Time.deltaTime;
-        tempy = tempy + WaveSpeedY * Time.deltaTime;
+        offsetX = offsetX + WaveSpeedX * Time.deltaTime;
+        offsetY = offsetY + WaveSpeedY * Time.deltaTime;
         // Wraps offset back to 0 at magnitude 1, one full texture repeat, keeping the float small.
-        if (Mathf.Abs(tempx) >= 1.0)
-            tempx = 0;
-        if (Mathf.Abs(tempy) >= 1.0)
-            tempy = 0;
-        temp = new Vector2(tempx, tempy);
-        water.SetTextureOffset("_BumpMap", temp);
+        if (Mathf.Abs(offsetX) >= 1.0)
+            offsetX = 0;
+        if (Mathf.Abs(offsetY) >= 1.0)
+            offsetY = 0;
+        offset = new Vector2(offsetX, offsetY);
+        water.SetTextureOffset("_BumpMap", offset);
     }//KRAJ FUNKCIJE
 
 }
