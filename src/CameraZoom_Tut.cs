@@ -57,9 +57,9 @@ public class CameraZoom_Tut : MonoBehaviour
         // missing, and every pan and zoom clamps against this collider's bounds.
         boxCollider = GameObject.Find("SceneHolder/BackgroundHolder/BackgroundImage").GetComponent<BoxCollider2D>();
         linkedCamera = GetComponent<Camera>();
-        float orthoWidth = linkedCamera.orthographicSize * 2;
-        float aspectRatio = orthoWidth / Screen.height;
-        float cameraWidth = aspectRatio * Screen.width;
+        float viewHeight = linkedCamera.orthographicSize * 2;
+        float unitsPerPixel = viewHeight / Screen.height;
+        float cameraWidth = unitsPerPixel * Screen.width;
 
         // Screen.dpi is 0 when the platform cannot report it, so 72 is used to keep dpcm non-zero
         // for the swipe-length division in MoveFunction.
@@ -125,7 +125,7 @@ public class CameraZoom_Tut : MonoBehaviour
     {
         // Panning only happens while zoomed in, below the 5 size of full zoom-out, and never while
         // a pinch is in progress.
-        if (Input.touchCount == 1 && linkedCamera.orthographicSize < 5f && !TutorialManager.isZooming)
+        if (Input.touchCount == 1 && linkedCamera.orthographicSize < maxCameraSize && !TutorialManager.isZooming)
         {
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
@@ -321,7 +321,7 @@ public class CameraZoom_Tut : MonoBehaviour
         }
     }
 
-    void CheckForMultiTouch()
+    void ZoomWithArrowKeys()
     {
         // Arrow keys stand in for pinch gestures when there is no touch screen.
         if (Input.GetKey(KeyCode.UpArrow) && linkedCamera.orthographicSize <= maxCameraSize && linkedCamera.orthographicSize > minCameraSize)
@@ -346,7 +346,7 @@ public class CameraZoom_Tut : MonoBehaviour
         {
             linkedCamera.orthographicSize += 0.1f;
             if (linkedCamera.orthographicSize > maxCameraSize)
-                linkedCamera.orthographicSize = 5f;
+                linkedCamera.orthographicSize = maxCameraSize;
 
             float orthoCameraHeight = linkedCamera.orthographicSize;
             float orthoCameraWidth = orthoCameraHeight * Screen.width / Screen.height;

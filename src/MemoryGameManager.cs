@@ -76,7 +76,7 @@ public class MemoryGameManager : MonoBehaviour {
 
 		// Only gameMode 9 starts setup here; in other modes StartGame has to be called from
 		// elsewhere.
-		if (GlobalVariables.gameMode == 9) {
+		if (GlobalVariables.gameMode == (int)GameMode.MEMORY) {
 			StartGame ();
 		}
 	}
@@ -330,13 +330,13 @@ public class MemoryGameManager : MonoBehaviour {
 		// calls replay the same pair until hintCards is cleared.
 		if (clickedCards.Count == 0) {
 			if (hintCards.Count == 0) {
-				bool r = false;
-				while (!r) {
+				bool cardFound = false;
+				while (!cardFound) {
 					int cardIndex = UnityEngine.Random.Range (0, cards.Count);
 					// Keeps drawing random indices until it finds a card whose done flag is false.
 					if (!cards [cardIndex].done) {
 						hintCards.Add (cards [cardIndex]);
-						r = true;
+						cardFound = true;
 						break;
 
 					} 

@@ -146,9 +146,7 @@ public class MosaicGameManager : MonoBehaviour {
 			while (randomIndex1 == randomIndex2) {
 				randomIndex2 = Random.Range (0, mosaicParts.Count);
 			}
-			MosaicPartScript element1 = mosaicParts [randomIndex1];
-			MosaicPartScript element2 = mosaicParts [randomIndex2];
-			SwapElements (element1, element2);
+			SwapElements (mosaicParts [randomIndex1], mosaicParts [randomIndex2]);
 
 
 			yield return new WaitForSeconds (2f / mixNumber);

@@ -102,7 +102,7 @@ public class StoryManager : MonoBehaviour
     void Awake()
     {
         //If the game mode in GlobalVariables.cs is switched to story mode
-        if (GlobalVariables.gameMode == 10)
+        if (GlobalVariables.gameMode == (int)GameMode.STORY)
         {
             //Turn off the "multitouch"
             Input.multiTouchEnabled = false;
@@ -221,24 +221,24 @@ public class StoryManager : MonoBehaviour
                     {
                         // Prefabs load from Resources/Characters/<actor>/Character, so every actor
                         // in the script needs a prefab at that path.
-                        GameObject temp = Instantiate(Resources.Load("Characters/" + tempLineObject.actor + "/Character")) as GameObject;
+                        GameObject newCharacter = Instantiate(Resources.Load("Characters/" + tempLineObject.actor + "/Character")) as GameObject;
                         // Narrator and SMS prefabs start under the middle holder. All others start
                         // on the left and are moved to their side by TypeText.
                         if (tempLineObject.actor.Contains("Narator")||tempLineObject.actor.Contains("SMS"))
                         {
-                            temp.transform.parent = middleCharacterHolder.transform;
+                            newCharacter.transform.parent = middleCharacterHolder.transform;
                         }
                         else
                         {
-                            temp.transform.parent = leftCharacterHolder.transform;
+                            newCharacter.transform.parent = leftCharacterHolder.transform;
                         }
-                        temp.transform.localScale = temp.GetComponent<StoryCharacter>().scaleOnScene;
-                        temp.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-                        listOfCharacters.Add(temp.GetComponent<StoryCharacter>());
+                        newCharacter.transform.localScale = newCharacter.GetComponent<StoryCharacter>().scaleOnScene;
+                        newCharacter.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                        listOfCharacters.Add(newCharacter.GetComponent<StoryCharacter>());
 
                         // New characters start inactive. TypeText activates only the one that is
                         // speaking.
-                        temp.SetActive(false);
+                        newCharacter.SetActive(false);
                     }
 
                 }
@@ -258,8 +258,7 @@ public class StoryManager : MonoBehaviour
             if (tempLineList[currentStoryLineIndex].action.Length > 1)
             {
                 //Update list of actions
-                List<string> actions = tempLineList[currentStoryLineIndex].action.Split('#').ToList<string>();
-                listOfActions.AddRange(actions);
+                listOfActions.AddRange(tempLineList[currentStoryLineIndex].action.Split('#').ToList<string>());
 
             }
             //Start the corutine for letter by letter writing of story text
@@ -294,13 +293,13 @@ public class StoryManager : MonoBehaviour
 
             if (!isStored)
             {
-                GameObject temp = Instantiate(Resources.Load("Characters/" + questionLine.actor + "/Character")) as GameObject;
-                temp.transform.parent = leftCharacterHolder.transform;
-                temp.transform.localScale = temp.GetComponent<StoryCharacter>().scaleOnScene;
-                temp.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-                listOfCharacters.Add(temp.GetComponent<StoryCharacter>());
+                GameObject newCharacter = Instantiate(Resources.Load("Characters/" + questionLine.actor + "/Character")) as GameObject;
+                newCharacter.transform.parent = leftCharacterHolder.transform;
+                newCharacter.transform.localScale = newCharacter.GetComponent<StoryCharacter>().scaleOnScene;
+                newCharacter.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                listOfCharacters.Add(newCharacter.GetComponent<StoryCharacter>());
 
-                temp.SetActive(false);
+                newCharacter.SetActive(false);
             }
             //Itterate throught the nodes
             foreach (XmlNode answerNode in answerNodes)
@@ -327,7 +326,7 @@ public class StoryManager : MonoBehaviour
             }
             else
             {
-                choicesItem.ClearAndAllAnswers();
+                choicesItem.ClearAllAnswers();
                 choicesItem.question = questionLine;
                 choicesItem.AddAnswersToList(answerLineList);
             }
@@ -335,8 +334,7 @@ public class StoryManager : MonoBehaviour
             if (questionLine.action.Length > 1)
             {
                 //Update list of actions
-                List<string> actions = questionLine.action.Split('#').ToList<string>();
-                listOfActions.AddRange(actions);
+                listOfActions.AddRange(questionLine.action.Split('#').ToList<string>());
             }
             //Start the type text corutine for the line
             StartCoroutine(TypeText(questionLine.actor, questionLine.emotion, questionLine.text));
@@ -395,20 +393,20 @@ public class StoryManager : MonoBehaviour
 
                 if (!isStored)
                 {
-                    GameObject temp = Instantiate(Resources.Load("Characters/" + tempLineObject.actor + "/Character")) as GameObject;
+                    GameObject newCharacter = Instantiate(Resources.Load("Characters/" + tempLineObject.actor + "/Character")) as GameObject;
                     if (tempLineObject.actor.Contains("Narator") || tempLineObject.actor.Contains("SMS"))
                     {
-                        temp.transform.parent = middleCharacterHolder.transform;
+                        newCharacter.transform.parent = middleCharacterHolder.transform;
                     }
                     else
                     {
-                        temp.transform.parent = leftCharacterHolder.transform;
+                        newCharacter.transform.parent = leftCharacterHolder.transform;
                     }
-                    temp.transform.localScale = temp.GetComponent<StoryCharacter>().scaleOnScene;
-                    temp.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-                    listOfCharacters.Add(temp.GetComponent<StoryCharacter>());
+                    newCharacter.transform.localScale = newCharacter.GetComponent<StoryCharacter>().scaleOnScene;
+                    newCharacter.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                    listOfCharacters.Add(newCharacter.GetComponent<StoryCharacter>());
 
-                    temp.SetActive(false);
+                    newCharacter.SetActive(false);
                 }
                 
             }
@@ -428,8 +426,7 @@ public class StoryManager : MonoBehaviour
         if (tempLineList[currentStoryLineIndex].action.Length > 1)
         {
             //Update list of actions
-            List<string> actions = tempLineList[currentStoryLineIndex].action.Split('#').ToList<string>();
-            listOfActions.AddRange(actions);
+            listOfActions.AddRange(tempLineList[currentStoryLineIndex].action.Split('#').ToList<string>());
 
         }
         //Type text corutine
@@ -1173,8 +1170,7 @@ public class StoryManager : MonoBehaviour
         if (storyLineItem.lines[currentStoryLineIndex].action.Length > 1)
         {
             //Update list of actions
-            List<string> actions = storyLineItem.lines[currentStoryLineIndex].action.Split('#').ToList<string>();
-            listOfActions.AddRange(actions);
+            listOfActions.AddRange(storyLineItem.lines[currentStoryLineIndex].action.Split('#').ToList<string>());
 
         }
         // The coroutine is started without stopping any earlier one. The canTapToContinue flag is
@@ -1334,11 +1330,11 @@ public class StoryManager : MonoBehaviour
                                 // and i = 3 creates a button.
                                 if (i > leftCharacterChoicesHolder.childCount - 2)
                                 {
-                                    GameObject temp = Instantiate(choicePrefab, leftCharacterChoicesHolder);
-                                    temp.transform.localScale = Vector3.one;
-                                    temp.transform.Find("Text").GetComponent<Text>().text = choicesItem.answers[i].text;
-                                    temp.GetComponent<ChoiceButton>().responseIndex = choicesItem.answers[i].idResponse;
-                                    temp.GetComponent<ChoiceButton>().SetPrice(choicesItem.answers[i].price);
+                                    GameObject newChoice = Instantiate(choicePrefab, leftCharacterChoicesHolder);
+                                    newChoice.transform.localScale = Vector3.one;
+                                    newChoice.transform.Find("Text").GetComponent<Text>().text = choicesItem.answers[i].text;
+                                    newChoice.GetComponent<ChoiceButton>().responseIndex = choicesItem.answers[i].idResponse;
+                                    newChoice.GetComponent<ChoiceButton>().SetPrice(choicesItem.answers[i].price);
                                     responseSelected = false;
                                 }
                                 else
@@ -1353,11 +1349,11 @@ public class StoryManager : MonoBehaviour
                             {
                                 if (i > rightCharacterChoicesHolder.childCount - 2)
                                 {
-                                    GameObject temp = Instantiate(choicePrefab, rightCharacterChoicesHolder);
-                                    temp.transform.localScale = Vector3.one;
-                                    temp.transform.Find("Text").GetComponent<Text>().text = choicesItem.answers[i].text;
-                                    temp.GetComponent<ChoiceButton>().responseIndex = choicesItem.answers[i].idResponse;
-                                    temp.GetComponent<ChoiceButton>().SetPrice(choicesItem.answers[i].price);
+                                    GameObject newChoice = Instantiate(choicePrefab, rightCharacterChoicesHolder);
+                                    newChoice.transform.localScale = Vector3.one;
+                                    newChoice.transform.Find("Text").GetComponent<Text>().text = choicesItem.answers[i].text;
+                                    newChoice.GetComponent<ChoiceButton>().responseIndex = choicesItem.answers[i].idResponse;
+                                    newChoice.GetComponent<ChoiceButton>().SetPrice(choicesItem.answers[i].price);
                                     responseSelected = false;
                                 }
                                 else
@@ -1372,18 +1368,18 @@ public class StoryManager : MonoBehaviour
                         //instantiate question prefab seperetly!
                         if (activeCharacterPosition == "left")
                         {
-                            GameObject temp = Instantiate(questionPrefab, leftCharacterChoicesHolder);
-                            temp.transform.localScale = Vector3.one;
+                            GameObject newQuestion = Instantiate(questionPrefab, leftCharacterChoicesHolder);
+                            newQuestion.transform.localScale = Vector3.one;
                             // The question text is replaced again here because TypeText only
                             // replaced "****" in its own copy of the string. The stored question
                             // still holds the placeholder.
-                            temp.transform.Find("Text").GetComponent<Text>().text = choicesItem.question.text.Replace("****", GlobalVariables.mainCharacterName);
+                            newQuestion.transform.Find("Text").GetComponent<Text>().text = choicesItem.question.text.Replace("****", GlobalVariables.mainCharacterName);
                         }
                         else if (activeCharacterPosition == "right")
                         {
-                            GameObject temp = Instantiate(questionPrefab, rightCharacterChoicesHolder);
-                            temp.transform.localScale = Vector3.one;
-                            temp.transform.Find("Text").GetComponent<Text>().text = choicesItem.question.text.Replace("****", GlobalVariables.mainCharacterName);
+                            GameObject newQuestion = Instantiate(questionPrefab, rightCharacterChoicesHolder);
+                            newQuestion.transform.localScale = Vector3.one;
+                            newQuestion.transform.Find("Text").GetComponent<Text>().text = choicesItem.question.text.Replace("****", GlobalVariables.mainCharacterName);
                         }
                         //Check if Narrator text was visible and change with the first character
                         //Show main character on the scene(text holder at least)
@@ -1414,13 +1410,13 @@ public class StoryManager : MonoBehaviour
 
                                 if (!isStored)
                                 {
-                                    GameObject temp = Instantiate(Resources.Load("Characters/Me/Character")) as GameObject;
-                                    temp.transform.parent = leftCharacterHolder.transform;
-                                    temp.transform.localScale = temp.GetComponent<StoryCharacter>().scaleOnScene;
-                                    temp.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-                                    listOfCharacters.Add(temp.GetComponent<StoryCharacter>());
+                                    GameObject newCharacter = Instantiate(Resources.Load("Characters/Me/Character")) as GameObject;
+                                    newCharacter.transform.parent = leftCharacterHolder.transform;
+                                    newCharacter.transform.localScale = newCharacter.GetComponent<StoryCharacter>().scaleOnScene;
+                                    newCharacter.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                                    listOfCharacters.Add(newCharacter.GetComponent<StoryCharacter>());
 
-                                    temp.SetActive(false);
+                                    newCharacter.SetActive(false);
                                 }
 
                                 // This searches by lastCharacterName, which was just set to "Me",
@@ -1452,13 +1448,13 @@ public class StoryManager : MonoBehaviour
 
                                 if (!isStored)
                                 {
-                                    GameObject temp = Instantiate(Resources.Load("Characters/Me/Character")) as GameObject;
-                                    temp.transform.parent = rightCharacterHolder.transform;
-                                    temp.transform.localScale = temp.GetComponent<StoryCharacter>().scaleOnScene;
-                                    temp.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
-                                    listOfCharacters.Add(temp.GetComponent<StoryCharacter>());
+                                    GameObject newCharacter = Instantiate(Resources.Load("Characters/Me/Character")) as GameObject;
+                                    newCharacter.transform.parent = rightCharacterHolder.transform;
+                                    newCharacter.transform.localScale = newCharacter.GetComponent<StoryCharacter>().scaleOnScene;
+                                    newCharacter.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+                                    listOfCharacters.Add(newCharacter.GetComponent<StoryCharacter>());
 
-                                    temp.SetActive(false);
+                                    newCharacter.SetActive(false);
                                 }
 
                                 for (int i = 0; i < listOfCharacters.Count; i++)
@@ -1534,7 +1530,7 @@ public class StoryManager : MonoBehaviour
 
     public void DoTheAction(string action)
     {
-        string actions = action.Split('_')[0];
+        string actionType = action.Split('_')[0];
         // Every action must contain an underscore. With no underscore, Split('_') returns one
         // element and index [1] throws IndexOutOfRangeException. Only the first two
         // underscore-separated parts are read, so "Condition_A_B" gives the variable "A".
@@ -1562,7 +1558,7 @@ public class StoryManager : MonoBehaviour
         // The first switch runs before this one, so SelfCloud and SelfCloudStop change the
         // thinking flag whatever the action prefix is. The prefix only matters for the cases
         // handled here.
-        switch (actions)
+        switch (actionType)
         {
             case "NextScene":
                 //Pick the next scene depending on the stored conditions
@@ -1637,20 +1633,20 @@ public class StoryManager : MonoBehaviour
                 }
 
                 //Padding with 0 between numbers is kind of a "must keep"
-                int characterCount = Regex.Matches(variables, "[a-zA-Z]").Count;
+                int letterCount = Regex.Matches(variables, "[a-zA-Z]").Count;
                 // The padding makes the numeric part of the scene id exactly four digits, with
                 // letters kept as they are. Letters are counted by the regex, and every other
                 // character counts as a digit. For example, "82a" has 1 letter and 2 digits, so it
                 // gets 2 zeros and becomes "0082a". "13" becomes "0013", and "0124" is left
                 // unchanged. The resulting name is "scene_0082a.xml".
-                if (variables.Length - characterCount < 4)
+                if (variables.Length - letterCount < 4)
                 {
                     string tempVariables = variables;
                     // The loop bound reads the unchanged variables.Length, while zeros are
                     // prepended to tempVariables. This keeps the count fixed. If the zeros went
                     // straight into variables, the bound would shrink on each pass and fewer zeros
                     // would be added.
-                    for (int i = 0; i < 4 - (variables.Length - characterCount); i++)
+                    for (int i = 0; i < 4 - (variables.Length - letterCount); i++)
                     {
                         tempVariables = "0" + tempVariables;
                     }
@@ -1827,7 +1823,7 @@ public class StoryManager : MonoBehaviour
             // passed in.
             this.answers = answers;
         }
-        public void ClearAndAllAnswers()
+        public void ClearAllAnswers()
         {
             this.answers.Clear();
         }

@@ -102,7 +102,7 @@ public class TutorialManager : MonoBehaviour {
 
 		// On this platform the regular tutorial starts with the hint ready and free, so the hint
 		// step can be pressed straight away.
-		if (GlobalVariables.isAmazon && gameMode == 0) 
+		if (GlobalVariables.isAmazon && gameMode == (int)GameMode.REGULAR) 
 		{
 			GameplayManager.gameplayManager.hintReady = true;
 			LevelControler.Instance.hintButtonIcon.color = Color.white;
@@ -110,7 +110,7 @@ public class TutorialManager : MonoBehaviour {
 			LevelControler.Instance.hintButtonAnimator.GetComponent<Button>().enabled = true;
 			GameplayManager.gameplayManager.hintValue = 0;
 		}
-        if (gameMode == 5)
+        if (gameMode == (int)GameMode.FLASHLIGHT)
         {
             flashLightHolder = GameObject.Find("ScenePrefab/FlashLightHolder/FlashLight").transform;
             // Picks the first hidden object farther than 1.7 world units from the light so the
@@ -137,13 +137,13 @@ public class TutorialManager : MonoBehaviour {
             flashLightHolder.GetComponent<FlashLightControler>().enabled = false;
             nextTutorialStepIsText = true;
         }
-        if (gameMode == 8)
+        if (gameMode == (int)GameMode.MOSAIC)
         {
             nextTutorialStepIsText = true;
             mosaicGameManager = GameObject.Find("MosaicGamePanel").GetComponent<MosaicGameManager>();
             mosaicPartSelected = false;
         }
-        if (gameMode == 9)
+        if (gameMode == (int)GameMode.MEMORY)
         {
             nextTutorialStepIsText = true;
             memoryGameManager = GameObject.Find("CardGame").GetComponent<MemoryGameManager>();
@@ -161,28 +161,28 @@ public class TutorialManager : MonoBehaviour {
 	{
 		Transform holeFrame = maskHoleHolder.Find ("MaskHole");
 
-		float maxHoleX = (holeFrame.GetComponent<RectTransform> ().anchoredPosition.x - holeFrame.GetComponent<RectTransform> ().sizeDelta.x / 2);
-		float minHoleX = (holeFrame.GetComponent<RectTransform> ().anchoredPosition.x + holeFrame.GetComponent<RectTransform> ().sizeDelta.x / 2);
+		float minHoleX = (holeFrame.GetComponent<RectTransform> ().anchoredPosition.x - holeFrame.GetComponent<RectTransform> ().sizeDelta.x / 2);
+		float maxHoleX = (holeFrame.GetComponent<RectTransform> ().anchoredPosition.x + holeFrame.GetComponent<RectTransform> ().sizeDelta.x / 2);
 		float maxHoleY = (holeFrame.GetComponent<RectTransform> ().anchoredPosition.y + holeFrame.GetComponent<RectTransform> ().sizeDelta.y / 2);
 		float minHoleY = (holeFrame.GetComponent<RectTransform> ().anchoredPosition.y - holeFrame.GetComponent<RectTransform> ().sizeDelta.y / 2);
 
 
 		// LEFT END
-		Transform holeLeft = maskHoleHolder.Find ("MaskHoleLeft");
-		holeLeft.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (maxHoleX 
-			- holeLeft.GetComponent<RectTransform> ().sizeDelta.x / 2, holeLeft.GetComponent<RectTransform> ().anchoredPosition.y);
+		Transform holeSide = maskHoleHolder.Find ("MaskHoleLeft");
+		holeSide.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (minHoleX 
+			- holeSide.GetComponent<RectTransform> ().sizeDelta.x / 2, holeSide.GetComponent<RectTransform> ().anchoredPosition.y);
 		// RIGHT END
-		holeLeft = maskHoleHolder.Find ("MaskHoleRight");
-		holeLeft.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (minHoleX 
-			+ holeLeft.GetComponent<RectTransform> ().sizeDelta.x / 2, holeLeft.GetComponent<RectTransform> ().anchoredPosition.y);
+		holeSide = maskHoleHolder.Find ("MaskHoleRight");
+		holeSide.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (maxHoleX 
+			+ holeSide.GetComponent<RectTransform> ().sizeDelta.x / 2, holeSide.GetComponent<RectTransform> ().anchoredPosition.y);
 		// UP END
-		holeLeft = maskHoleHolder.Find ("MaskHoleUp");
-		holeLeft.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (holeLeft.GetComponent<RectTransform> ().anchoredPosition.x, 
-			maxHoleY + holeLeft.GetComponent<RectTransform> ().sizeDelta.y / 2);
+		holeSide = maskHoleHolder.Find ("MaskHoleUp");
+		holeSide.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (holeSide.GetComponent<RectTransform> ().anchoredPosition.x, 
+			maxHoleY + holeSide.GetComponent<RectTransform> ().sizeDelta.y / 2);
 		// DOWN END
-		holeLeft = maskHoleHolder.Find ("MaskHoleDown");
-		holeLeft.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (holeLeft.GetComponent<RectTransform> ().anchoredPosition.x, 
-			minHoleY - holeLeft.GetComponent<RectTransform> ().sizeDelta.y / 2);
+		holeSide = maskHoleHolder.Find ("MaskHoleDown");
+		holeSide.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (holeSide.GetComponent<RectTransform> ().anchoredPosition.x, 
+			minHoleY - holeSide.GetComponent<RectTransform> ().sizeDelta.y / 2);
 	}
 
 	public void ParseTutorialForAdequateGameplay(int indexOfGameplay) 
@@ -276,43 +276,43 @@ public class TutorialManager : MonoBehaviour {
 	{
 		switch (gameMode) 
 		{
-		case 0:
+		case (int)GameMode.REGULAR:
 			NextStep_Regular();
 			break;
 			
-		case 1:
+		case (int)GameMode.TIMEATTACK:
 			NextStep_TimeAttack();
 			break;
 			
-		case 2:
+		case (int)GameMode.PICTURES:
 			NextStep_Pictures();
 			break;
 			
-		case 3:
+		case (int)GameMode.SILHOUETTES:
 			NextStep_Silhouettes();
 			break;
 			
-		case 4:
+		case (int)GameMode.ANAGRAM:
 			NextStep_Anagram();
 			break;
 			
-		case 5:
+		case (int)GameMode.FLASHLIGHT:
 			NextStep_FlashLight();
 			break;
 			
-		case 6:
+		case (int)GameMode.SCENEPARTS:
 			NextStep_SceneParts();
 			break;
 			
-		case 7:
+		case (int)GameMode.FINDDIFFS:
 			NextStep_FindTheDifference();
 			break;
 
-        case 8:
+        case (int)GameMode.MOSAIC:
 			NextStep_MosaicGame();
 			break;
 
-        case 9:
+        case (int)GameMode.MEMORY:
             NextStep_MemoryGame();
             break;
             
@@ -363,47 +363,47 @@ public class TutorialManager : MonoBehaviour {
 
         switch (gameMode)
         {
-            case 0:
+            case (int)GameMode.REGULAR:
                 PlayerPrefs.SetInt("TutorialCompletedRegular", 1);
                 GlobalVariables.tutorialCompletedRegular = true;
                 break;
-            case 1:
+            case (int)GameMode.TIMEATTACK:
                 PlayerPrefs.SetInt("TutorialCompletedTimeAttack", 1);
                 GlobalVariables.tutorialCompletedTimeAttack = true;
                 break;
-            case 2:
+            case (int)GameMode.PICTURES:
                 PlayerPrefs.SetInt("TutorialCompletedPictures", 1);
                 GlobalVariables.tutorialCompletedPictures = true;
                 break;
-            case 3:
+            case (int)GameMode.SILHOUETTES:
                 PlayerPrefs.SetInt("TutorialCompletedSilhouettes", 1);
                 GlobalVariables.tutorialCompletedSilhouettes = true;
                 break;
-            case 4:
+            case (int)GameMode.ANAGRAM:
                 PlayerPrefs.SetInt("TutorialCompletedAnagram", 1);
                 GlobalVariables.tutorialCompletedAnagram = true;
                 break;
-            case 5:
+            case (int)GameMode.FLASHLIGHT:
                 PlayerPrefs.SetInt("TutorialCompletedFlashlight", 1);
                 GlobalVariables.tutorialCompletedFlashlight = true;
                 break;
-            case 6:
+            case (int)GameMode.SCENEPARTS:
                 PlayerPrefs.SetInt("TutorialCompletedSceneParts", 1);
                 GlobalVariables.tutorialCompletedSceneParts = true;
                 break;
-            case 7:
+            case (int)GameMode.FINDDIFFS:
                 PlayerPrefs.SetInt("TutorialCompletedFindTheDifference", 1);
                 GlobalVariables.tutorialCompletedFindTheDifference = true;
                 break;
 
-            case 8:
+            case (int)GameMode.MOSAIC:
                 PlayerPrefs.SetInt("TutorialCompletedMosaicGame", 1);
                 GlobalVariables.tutorialCompletedMosaicGame = true;
                 for (int i = 0; i < mosaicGameManager.mosaicParts.Count; i++)
                     mosaicGameManager.mosaicParts[i].enabled = true;
                 break;
 
-            case 9:
+            case (int)GameMode.MEMORY:
                 PlayerPrefs.SetInt("TutorialCompletedMemoryGame", 1);
                 GlobalVariables.tutorialCompletedMemoryGame = true;
                 for (int i = 0; i < memoryGameManager.cards.Count; i++)
@@ -413,7 +413,7 @@ public class TutorialManager : MonoBehaviour {
         }
 
 		// On this platform non-regular modes restart the hint timer here.
-		if (GlobalVariables.isAmazon && gameMode != 0)
+		if (GlobalVariables.isAmazon && gameMode != (int)GameMode.REGULAR)
 		{
 			GameplayManager.gameplayManager.hintFillStartTime = Time.time;
 			GameplayManager.gameplayManager.StartCoroutine("HintProgressCoroutine");
@@ -891,9 +891,8 @@ public class TutorialManager : MonoBehaviour {
 	IEnumerator MoveHighlightToHint(Vector3 end)
 	{
 		SetObjectPositionToCanvasPosition(maskHoleHolder.gameObject, Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0)));
-		Vector3 holeRect = maskHoleHolder.position;
 
-		float distance = Vector2.Distance (holeRect, end);
+		float distance = Vector2.Distance (maskHoleHolder.position, end);
 		float speed = Time.deltaTime * distance * 2.5f;
 		// Works in world space, unlike MoveHighlight; ends when within 1 unit vertically and
 		// leaves the hole there.
@@ -920,21 +919,21 @@ public class TutorialManager : MonoBehaviour {
 	/// </summary>
 	private  Transform RaycastFunction2D(Vector3 pos, Camera cam) 
 	{
-		RaycastHit2D[] hit = new RaycastHit2D[0];
-	    if (gameMode != 6)
-	    	hit = Physics2D.RaycastAll(cam.ScreenToWorldPoint(pos), Vector2.zero);
+		RaycastHit2D[] hits;
+	    if (gameMode != (int)GameMode.SCENEPARTS)
+	    	hits = Physics2D.RaycastAll(cam.ScreenToWorldPoint(pos), Vector2.zero);
 	    else
-	    	hit = Physics2D.RaycastAll(pos, Vector2.zero);
+	    	hits = Physics2D.RaycastAll(pos, Vector2.zero);
 
-	    if (hit.Length > 0) 
+	    if (hits.Length > 0) 
 	    {
-	    	if (hit[0].transform.parent.parent.GetComponent<ObjectProperties>() != null) 
+	    	if (hits[0].transform.parent.parent.GetComponent<ObjectProperties>() != null) 
 	    	{
-	    		return hit[0].transform;
+	    		return hits[0].transform;
 	    	}
-	    	if (hit.Length > 1 && hit[1].transform.parent.parent.GetComponent<ObjectProperties>() != null) 
+	    	if (hits.Length > 1 && hits[1].transform.parent.parent.GetComponent<ObjectProperties>() != null) 
 	    	{
-	    		return hit[1].transform;
+	    		return hits[1].transform;
 	    	}
 	    }
 
@@ -970,23 +969,23 @@ public class TutorialManager : MonoBehaviour {
 
 				SetObjectPositionToCanvasPosition(hitGraphicsPool[index], position);
 				hitGraphicsPool [index].transform.Find ("AnimationHolder/PointsTextHolder/XText").GetComponent<Text>().text = "X 1";
-				string score = string.Empty;
+				string pointsNumberFormatString = string.Empty;
 				// Formats points with dots as thousand separators. Example: 2,045,678 gives
 				// "2.045.678 PTS".
 				if (basicPointsValue >= 1000000) 
 				{
-					score += (basicPointsValue / 1000000).ToString() + ".";
-					score += (basicPointsValue % 1000000 / 1000).ToString("000") + "." + (basicPointsValue % 1000).ToString("000") + " PTS";
+					pointsNumberFormatString += (basicPointsValue / 1000000).ToString() + ".";
+					pointsNumberFormatString += (basicPointsValue % 1000000 / 1000).ToString("000") + "." + (basicPointsValue % 1000).ToString("000") + " PTS";
 				}
 				else if (basicPointsValue >= 1000) 
 				{
-					score += (basicPointsValue / 1000).ToString() + "." + (basicPointsValue % 1000).ToString("000") + " PTS";
+					pointsNumberFormatString += (basicPointsValue / 1000).ToString() + "." + (basicPointsValue % 1000).ToString("000") + " PTS";
 				}
 				else if (basicPointsValue < 1000) 
 				{
-					score += basicPointsValue.ToString() + " PTS";
+					pointsNumberFormatString += basicPointsValue.ToString() + " PTS";
 				}
-				hitGraphicsPool [index].transform.Find ("AnimationHolder/PointsTextHolder/PointsText").GetComponent<Text>().text = score;
+				hitGraphicsPool [index].transform.Find ("AnimationHolder/PointsTextHolder/PointsText").GetComponent<Text>().text = pointsNumberFormatString;
 				// Chooses the hit animation by screen region, using world limits of 4 horizontally
 				// and 4.17 vertically.
 				if (position.x >= 4f && position.y >= 0f || position.x >= 0f && position.y >= 4.17f)
@@ -1026,7 +1025,7 @@ public class TutorialManager : MonoBehaviour {
 		{
 			switch (gameMode) 
 			{
-				case 0:
+				case (int)GameMode.REGULAR:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.translation) 
@@ -1037,7 +1036,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 1:
+				case (int)GameMode.TIMEATTACK:
 					switch (GameplayManager.gameplayManager.GetDifficultyIndex())
 					{
 					case 0:			
@@ -1077,7 +1076,7 @@ public class TutorialManager : MonoBehaviour {
 						break;
 					}
 					break;
-				case 2:
+				case (int)GameMode.PICTURES:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).Find("ImageMask/Image").GetComponent<Image>().sprite == foundObjectProperties.objectSprite) 
@@ -1088,7 +1087,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 3:
+				case (int)GameMode.SILHOUETTES:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).Find("ImageMask/Image").GetComponent<Image>().sprite == foundObjectProperties.objectSprite) 
@@ -1099,7 +1098,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 4:
+				case (int)GameMode.ANAGRAM:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.anagram) 
@@ -1110,7 +1109,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 5:
+				case (int)GameMode.FLASHLIGHT:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.translation) 
@@ -1121,7 +1120,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 6:
+				case (int)GameMode.SCENEPARTS:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).Find("ImageMask/Image").GetComponent<RawImage>().uvRect.x == foundObjectProperties.transform.GetChild(0).GetChild(0).GetComponent<RawImage>().uvRect.x) 
@@ -1143,7 +1142,7 @@ public class TutorialManager : MonoBehaviour {
 		{
 			switch (gameMode) 
 			{
-				case 0:
+				case (int)GameMode.REGULAR:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.translation) 
@@ -1154,7 +1153,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 1:
+				case (int)GameMode.TIMEATTACK:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.translation) 
@@ -1166,7 +1165,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 2:
+				case (int)GameMode.PICTURES:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).Find("ImageMask/Image").GetComponent<Image>().sprite == foundObjectProperties.objectSprite) 
@@ -1177,7 +1176,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 3:
+				case (int)GameMode.SILHOUETTES:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).Find("ImageMask/Image").GetComponent<Image>().sprite == foundObjectProperties.objectSprite) 
@@ -1188,7 +1187,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 4:
+				case (int)GameMode.ANAGRAM:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.anagram) 
@@ -1199,7 +1198,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 5:
+				case (int)GameMode.FLASHLIGHT:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).GetChild(1).GetComponent<Text>().text == foundObjectProperties.translation) 
@@ -1210,7 +1209,7 @@ public class TutorialManager : MonoBehaviour {
 						}
 					}
 					break;
-				case 6:
+				case (int)GameMode.SCENEPARTS:
 					for (int i = 0; i < hiddenObjectsHolderInterface.childCount; i++) 
 					{
 						if (hiddenObjectsHolderInterface.GetChild(i).Find("ImageMask/Image").GetComponent<RawImage>().uvRect.x == foundObjectProperties.transform.GetChild(0).GetChild(0).GetComponent<RawImage>().uvRect.x) 
@@ -1256,7 +1255,7 @@ public class TutorialManager : MonoBehaviour {
 
         for (int i = 0; i < currentHiddenObjects.Count; i++)
         {
-            if (gameMode != 6)
+            if (gameMode != (int)GameMode.SCENEPARTS)
                 currentHiddenObjects[i].transform.Find("AnimationHolder/ObjectSprite").GetComponent<Collider2D>().enabled = false;
             else
                 currentHiddenObjects[i].transform.Find("AnimationHolder/ScenePartImage").GetComponent<Collider2D>().enabled = false;
@@ -1279,11 +1278,11 @@ public class TutorialManager : MonoBehaviour {
 		GameplayManager.gameplayManager.isMovingZoomedImage = isMovingZoomedImage;
 		GameplayManager.gameplayManager.isZooming = isZooming;
 		GameplayManager.gameplayManager.isZoomedIn = isZoomedIn;
-        if (gameMode == 5)
+        if (gameMode == (int)GameMode.FLASHLIGHT)
             flashLightHolder.GetComponent<FlashLightControler>().enabled = true;
         for (int i = 0; i < currentHiddenObjects.Count; i++)
         {
-            if (gameMode != 6)
+            if (gameMode != (int)GameMode.SCENEPARTS)
                 currentHiddenObjects[i].transform.Find("AnimationHolder/ObjectSprite").GetComponent<Collider2D>().enabled = true;
             else
                 currentHiddenObjects[i].transform.Find("AnimationHolder/ScenePartImage").GetComponent<Collider2D>().enabled = true;
@@ -1348,7 +1347,7 @@ public class TutorialManager : MonoBehaviour {
         int randomHintIndex = Random.Range(0, LevelControler.Instance.hintHolder.transform.childCount);
         LevelControler.Instance.hintHolder.transform.GetChild(randomHintIndex).gameObject.SetActive(true);
         LevelControler.Instance.hintHolder.transform.GetChild(randomHintIndex).SetAsFirstSibling();
-        if (gameMode == 7)
+        if (gameMode == (int)GameMode.FINDDIFFS)
         {
             LevelControler.Instance.findTheDifferenceHintHolder.transform.GetChild(randomHintIndex).gameObject.SetActive(true);
             LevelControler.Instance.findTheDifferenceHintHolder.transform.GetChild(randomHintIndex).SetAsFirstSibling();
@@ -1406,7 +1405,7 @@ public class TutorialManager : MonoBehaviour {
 				if (remainingHiddenObjectsList.Count > 0)
 					remainingHiddenObjectsList.RemoveAt(0);
 
-                if (gameMode == 5)
+                if (gameMode == (int)GameMode.FLASHLIGHT)
                 {
                     foreach (ObjectProperties objectProperties in GameplayManager.gameplayManager.currentHiddenObjects)
                     {
@@ -1441,7 +1440,7 @@ public class TutorialManager : MonoBehaviour {
 		}
         // While the player presses during step 3 the demo hand hides and stops; release brings it
         // back.
-        if (gameMode == 5 && Input.GetMouseButtonDown(0))
+        if (gameMode == (int)GameMode.FLASHLIGHT && Input.GetMouseButtonDown(0))
         {
             if (currentStep == 3)
             {
@@ -1449,7 +1448,7 @@ public class TutorialManager : MonoBehaviour {
                 StopCoroutine("MoveHandObjectFromOnePointToAnother");
             }
         }
-        else if (gameMode == 5 && Input.GetMouseButtonUp(0))
+        else if (gameMode == (int)GameMode.FLASHLIGHT && Input.GetMouseButtonUp(0))
         {
             if (currentStep == 3)
             {
@@ -1459,7 +1458,7 @@ public class TutorialManager : MonoBehaviour {
         }
 
         // Dragging the light within 0.4 world units of the target completes step 3 directly.
-        if (currentStep == 3 && gameMode == 5 && Input.GetMouseButton(0) && Vector2.Distance(flashLightHolder.position, flashlightTutorialObject.transform.position) < 0.4f)
+        if (currentStep == 3 && gameMode == (int)GameMode.FLASHLIGHT && Input.GetMouseButton(0) && Vector2.Distance(flashLightHolder.position, flashlightTutorialObject.transform.position) < 0.4f)
         {
             NextStep_FlashLight();
         }
@@ -1467,25 +1466,25 @@ public class TutorialManager : MonoBehaviour {
 
         // mosaicPartSelected is a one-shot latch so each Update condition advances only one step;
         // the steps reset it to false.
-        if (gameMode == 8 && !mosaicPartSelected && currentStep == 3 && mosaicGameManager.selectedPart != null)
+        if (gameMode == (int)GameMode.MOSAIC && !mosaicPartSelected && currentStep == 3 && mosaicGameManager.selectedPart != null)
         {
             mosaicPartSelected = true;
             NextStep();
         }
         // Step 4 finishes when the chosen part sits in its original slot.
-        if (gameMode == 8 && !mosaicPartSelected && currentStep == 4 && mosaicPart.currentPositionIndex == mosaicPart.originalPositionIndex)
+        if (gameMode == (int)GameMode.MOSAIC && !mosaicPartSelected && currentStep == 4 && mosaicPart.currentPositionIndex == mosaicPart.originalPositionIndex)
         {
             mosaicPartSelected = true;
             NextStep();
         }
 
         // The mosaic latch is reused here for the card game so each turn advances once.
-        if (gameMode == 9 && !mosaicPartSelected && currentStep == 3 && card1.turned)
+        if (gameMode == (int)GameMode.MEMORY && !mosaicPartSelected && currentStep == 3 && card1.turned)
         {
             mosaicPartSelected = true;
             NextStep();
         }
-        if (gameMode == 9 && !mosaicPartSelected && currentStep == 4 && card2.turned)
+        if (gameMode == (int)GameMode.MEMORY && !mosaicPartSelected && currentStep == 4 && card2.turned)
         {
             mosaicPartSelected = true;
             NextStep();
