@@ -141,11 +141,8 @@ public class AssetBundleManager : MonoBehaviour {
 
 		if ((www.error == null) && www.isDone) 
 		{
-			string stringXml = www.text;
-			XElement rootElement = XElement.Parse (stringXml);
+			XElement rootElement = XElement.Parse (www.text);
 			IEnumerable<XElement> levels = rootElement.Elements ();
-			
-			int elementsCount = levels.Count ();
 			
 			if (levels.ElementAt (0).Name.ToString ().Equals ("path")) {
 				serverPath = levels.ElementAt (0).Value;
@@ -231,8 +228,7 @@ public class AssetBundleManager : MonoBehaviour {
 		}
 		
 		if ((www.error == null) && www.isDone) {
-			string stringXml=www.text;
-			XElement rootElement = XElement.Parse(stringXml);
+			XElement rootElement = XElement.Parse(www.text);
 			IEnumerable<XElement> levels=rootElement.Elements();
 			
 			int elementsCount=levels.Count();
@@ -474,7 +470,7 @@ public class AssetBundleManager : MonoBehaviour {
 	{
 		string[] scenePaths = loadedAssetBundle.GetAllScenePaths();
 		sceneNameToLoad = Path.GetFileNameWithoutExtension(scenePaths[0]);	
-		AsyncOperation loader = Application.LoadLevelAsync(sceneNameToLoad);
+		Application.LoadLevelAsync(sceneNameToLoad);
 	}
 
 	/// <summary>

@@ -88,7 +88,6 @@ public class CrossPromotion : MonoBehaviour
             string xmlAsset = www.text;
             XElement xmlRoot = XElement.Parse(xmlAsset);
             IEnumerable<XElement> elements = xmlRoot.Elements();
-            int numAssets = elements.Count();
 
             if (elements.ElementAt(0).Name.ToString().Equals("path"))
             {
@@ -139,18 +138,18 @@ public class CrossPromotion : MonoBehaviour
                     yield break;
                 }
 
-                progressStep = 1.0f / (float)numberOfApplications;
+                progressStep = 1.0f / numberOfApplications;
 
                 // Check if we have enough CrossPromotions = 10
                 int countOfValidApplications = 0;
                 for (int i = 0; i < appNodes.Count; i++)
                 {
-                    XmlNode node = appNodes[i] as XmlNode;
+                    XmlNode node = appNodes[i];
 
                     CrossPromotionData data = new CrossPromotionData();
                     data.link = node.SelectSingleNode("link_android").InnerText;
-                    string[] multi = data.link.Split('?');
-                    string xmlAppID = multi[1].Substring(3);
+                    string[] linkParts = data.link.Split('?');
+                    string xmlAppID = linkParts[1].Substring(3);
                     if (!xmlAppID.Contains(GlobalVariables.applicationID))
                     {
                         countOfValidApplications++;
@@ -168,7 +167,7 @@ public class CrossPromotion : MonoBehaviour
                     CrossPromotionData currentData = new CrossPromotionData();
                     currentData.appNameTranslations = new Dictionary<string, string>();
 
-                    XmlNode node = appNodes[i] as XmlNode;
+                    XmlNode node = appNodes[i];
 
                     string iconName = node.SelectSingleNode("icon").InnerText;
                     currentData.link = node.SelectSingleNode("link_android").InnerText;
@@ -231,7 +230,7 @@ public class CrossPromotion : MonoBehaviour
                     XmlNodeList languageNodes = node.SelectNodes("gameTitle/language");
                     for (int j = 0; j < languageNodes.Count; j++)
                     {
-                        XmlNode languageNode = languageNodes[j] as XmlNode;
+                        XmlNode languageNode = languageNodes[j];
                         currentData.appNameTranslations.Add(languageNode.Attributes["id"].Value, languageNode.InnerText);
                     }
 
@@ -284,14 +283,14 @@ public class CrossPromotion : MonoBehaviour
 
             XmlNodeList appNodes = xml.SelectNodes("/xml/app");
 
-            progressStep = 1.0f / (float)numberOfApplications;
+            progressStep = 1.0f / numberOfApplications;
 
             for (int i = 0; i < appNodes.Count; i++)
             {
                 CrossPromotionData currentData = new CrossPromotionData();
                 currentData.appNameTranslations = new Dictionary<string, string>();
 
-                XmlNode node = appNodes[i] as XmlNode;
+                XmlNode node = appNodes[i];
 
                 currentData.link = node.SelectSingleNode("link_android").InnerText;
                 if (currentData.link.Contains(GlobalVariables.applicationID))
@@ -317,7 +316,7 @@ public class CrossPromotion : MonoBehaviour
                 XmlNodeList languageNodes = node.SelectNodes("gameTitle/language");
                 for (int j = 0; j < languageNodes.Count; j++)
                 {
-                    XmlNode languageNode = languageNodes[j] as XmlNode;
+                    XmlNode languageNode = languageNodes[j];
                     currentData.appNameTranslations.Add(languageNode.Attributes["id"].Value, languageNode.InnerText);
                 }
 
@@ -357,14 +356,14 @@ public class CrossPromotion : MonoBehaviour
 
         XmlNodeList appNodes = xml.SelectNodes("/xml/app");
 
-        progressStep = 1.0f / (float)appNodes.Count;
+        progressStep = 1.0f / appNodes.Count;
 
         for (int i = 0; i < appNodes.Count; i++)
         {
             CrossPromotionData currentData = new CrossPromotionData();
             currentData.appNameTranslations = new Dictionary<string, string>();
 
-            XmlNode node = appNodes[i] as XmlNode;
+            XmlNode node = appNodes[i];
 
             currentData.link = node.SelectSingleNode("link_android").InnerText;
             if (currentData.link.Contains(GlobalVariables.applicationID))
@@ -373,12 +372,11 @@ public class CrossPromotion : MonoBehaviour
             }
 
             string iconName = node.SelectSingleNode("icon").InnerText;
-            Texture2D iconTexture = Resources.Load("CrossPromotion/OfflineIcons/" + iconName) as Texture2D;
-            currentData.appIcon = iconTexture;
+            currentData.appIcon = Resources.Load("CrossPromotion/OfflineIcons/" + iconName) as Texture2D;
             XmlNodeList languageNodes = node.SelectNodes("gameTitle/language");
             for (int j = 0; j < languageNodes.Count; j++)
             {
-                XmlNode languageNode = languageNodes[j] as XmlNode;
+                XmlNode languageNode = languageNodes[j];
                 currentData.appNameTranslations.Add(languageNode.Attributes["id"].Value, languageNode.InnerText);
             }
 

@@ -16,7 +16,7 @@ public class LanguageManager : MonoBehaviour {
 	public static string selectedLanguage = "en";				// variable that holds codename for the selected language
 
 	/// <summary>
-	/// This field and the next one are not used in the code shown.
+	/// This field and the next one are not used.
 	/// </summary>
 	UnityEngine.UI.Text 			selectedLanguageText;		// Text component for Select Language button
 	int 							index;						// integer that hold option selected from Dropdown

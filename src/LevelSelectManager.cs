@@ -204,7 +204,7 @@ public class LevelSelectManager : MonoBehaviour
 			int worldStars = 0;
 			for (int l = 0; l < GlobalVariables.levelStars [w].Count; l++) {
 				int stars = GlobalVariables.levelStars [w] [l];
-				if (stars > 0 && GlobalVariables.levelTypes [w] [l] != 10) {
+				if (stars > 0 && GlobalVariables.levelTypes [w] [l] != (int)GameMode.STORY) {
 					worldStars += stars;
 				}
 				LevelInterface level = LevelSelectControler.Instance.levelsScrollRectsHolder.transform.GetChild (w).GetChild (l).GetComponent<LevelInterface> ();

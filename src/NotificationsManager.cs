@@ -26,10 +26,10 @@ public class NotificationsManager : MonoBehaviour
 	{
 		listOfTimes.Clear ();
 		listOfNotificationTexts.Clear ();
-		TextAsset trs = (TextAsset)Resources.Load ("Languages/Notifications/Notifications");
+		TextAsset notificationsAsset = (TextAsset)Resources.Load ("Languages/Notifications/Notifications");
 		
 		XmlDocument doc = new XmlDocument ();
-		doc.LoadXml (trs.text);
+		doc.LoadXml (notificationsAsset.text);
 		
 		XmlNodeList nodeList = doc.SelectNodes ("xml/language");
 		
@@ -38,8 +38,7 @@ public class NotificationsManager : MonoBehaviour
 		
 		foreach (XmlNode node in nodeList) {
 			if (node.Attributes ["id"].Value == LanguageManager.selectedLanguage) {
-				XmlNodeList itemsOfLanguage = node.ChildNodes;
-				foreach (XmlNode item in itemsOfLanguage) {
+				foreach (XmlNode item in node.ChildNodes) {
 					listOfTimes.Add (Int32.Parse (item.Attributes ["time"].Value));
 					listOfNotificationTexts.Add (item.InnerText);
 				}

@@ -179,15 +179,15 @@ public class SoundManager : MonoBehaviour
 				if(!forceTurnOff) 
 		{
 			// If gameMode is 10 then we play location theme song
-			if(GlobalVariables.gameMode==10) 
+			if(GlobalVariables.gameMode==(int)GameMode.STORY) 
 			{
 				// if gameplay soundtrack exist, use it
 				if(GameObject.Find("SceneHolder/LocationThemeMusic") != null && GameObject.Find("SceneHolder/LocationThemeMusic").GetComponent<AudioSource>().clip != null)
 					StartCoroutine(FadeIn(GameObject.Find("SceneHolder/LocationThemeMusic").GetComponent<AudioSource>(),0.5f));
 				else
 				{
-					int index_1 = Random.Range(0,gameplayMusic.Length);
-					StartCoroutine(FadeIn(gameplayMusic[index_1],0.5f));
+					int index = Random.Range(0,gameplayMusic.Length);
+					StartCoroutine(FadeIn(gameplayMusic[index],0.5f));
 				}
 			}
 			else
@@ -223,7 +223,7 @@ public class SoundManager : MonoBehaviour
 		if(gameplayMusic!=null)
 			if(musicOn==1)
 		{
-			if(GlobalVariables.gameMode==10) 
+			if(GlobalVariables.gameMode==(int)GameMode.STORY) 
 			{
 				// If gameplay soundtrack exist, stop it
 				if(GameObject.Find("SceneHolder/LocationThemeMusic") != null && GameObject.Find("SceneHolder/LocationThemeMusic").GetComponent<AudioSource>().clip != null)

@@ -41,9 +41,9 @@ public class TipsManager : MonoBehaviour
 		if(tips.Count>0)
 		{
 			// Each tip is removed after use, so none repeats until the list is reloaded.
-			int ran=UnityEngine.Random.Range(0,tips.Count);
-			tip=tips[ran];
-			tips.RemoveAt(ran);
+			int index=UnityEngine.Random.Range(0,tips.Count);
+			tip=tips[index];
+			tips.RemoveAt(index);
 			return tip;
 		}
 		else

@@ -160,7 +160,7 @@ public class ZenvirixCMS : MonoBehaviour
 
         switch (rewardedVideoID)
         {
-            case "6":
+            case coinsVideoReward:
                
                 switch (message)
                 {
@@ -228,7 +228,7 @@ public class ZenvirixCMS : MonoBehaviour
 
                 break;
 
-            case "9":
+            case doubleCoinsVideoReward:
 
                 switch (message)
                 {
