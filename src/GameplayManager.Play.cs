@@ -11,9 +11,9 @@ using System.Linq;
 public partial class GameplayManager : MonoBehaviour {
 
 	/// <summary>
-	/// Finds the smallest whole height at which width/height times height rounds to a whole number at
-	/// two decimals. For 1920x1080, ratio is about 1.7778, and height = 9 gives 16.00, so the result is (16,
-	/// 9). A ratio that never lands on a whole number keeps the loop running.
+	/// Finds the smallest whole height at which width/height times height rounds to a whole number
+	/// at two decimals. For 1920x1080, ratio is about 1.7778, and height = 9 gives 16.00, so the
+	/// result is (16, 9). A ratio that never lands on a whole number keeps the loop running.
 	/// </summary>
 	public static Vector2 GetAspectRatio(int x, int y) {
 		float ratio = (float)x / y;
